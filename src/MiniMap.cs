@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections;
+
+public class MiniMap: MonoBehaviour 
+{
+		public Camera MiniMapCam;
+		
+		public void Start () 
+		{
+		}
+		/// <summary>
+		/// Renders the minimap camera once per frame while running; nothing here starts it.
+		/// </summary>
+		public IEnumerator RenderTimer () 
+		{
+		    while (true)
+		    {
+		        MiniMapCam.Render();
+		        yield return null;
+		    }
+            
+		}	
+		
+		public void Update()
+		{
+				
+		}	
+		
+}

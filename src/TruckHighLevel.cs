@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[System.Serializable]
+public enum TruckHighLevel
+{
+	MoveToLoad,
+
+	WaitForContainer,
+
+	MoveToExit,
+
+	MoveToCrane,
+
+	Idle,
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public enum TruckOpStates
+{
+	NetworkMove,
+
+	Transition,
+
+	Idle,
+}
