@@ -11,24 +11,6 @@ public class ShipStackType {
 }
 
 [System.Serializable]
-public class CraneJob {
-    public bool loading;
-    public GameObject ship;
-    public FillContainer script;
-    public int row;
-    public int numCont;
-}
-
-[System.Serializable]
-public class CraneTask {
-    public bool loading;
-    public GameObject ship;
-    public FillContainer shipScript;
-    public ShipStackType shipStack;
-    public bool done;
-}
-
-[System.Serializable]
 public class CraneSubTask {
     /// <summary>
     /// Intermediate target, passed before moving to finalTargX/finalTargY.

@@ -115,14 +115,14 @@ public class CraneArcadeCoordinator : MonoBehaviour
 		int i;
 		// Lanes are normally 1 to 4; Random.value can be exactly 1, which gives 5.
 		for (i = 0; i < 15; i+=1)
-			lanes[i] = (int)(Random.value*4+1);
+			lanes[i] = (int)(UnityEngine.Random.value*4+1);
 		
 		
 		i = 0;
 		while (true)  {
 			// Create new Straddles
 
-			if  (((StartBox.GetComponent(typeof(StartArea)) as StartArea).collisionStatus==false)&&(i < lanes.Length)) {
+			if  (((StartBox.GetComponent(typeof(VehicleCollision)) as VehicleCollision).collisionStatus==false)&&(i < lanes.Length)) {
 				CreateStraddle(lanes[i], TheCrane);
 				i+=1;
 			}
@@ -209,7 +209,7 @@ public class CraneArcadeCoordinator : MonoBehaviour
 		((StraddleAI)NewStraddle.GetComponent(typeof(StraddleAI))).SetGlobals((Globals)GetComponent(typeof(Globals)));
 
 		// The cast floors, so the last template is picked only when Random.value is exactly 1.
-		NewContainer = (Transform)Instantiate(ContainerTemplate[(int)(Random.value*(ContainerTemplate.Length-1))], new Vector3(130, 32, 390), Q);
+		NewContainer = (Transform)Instantiate(ContainerTemplate[(int)(UnityEngine.Random.value*(ContainerTemplate.Length-1))], new Vector3(130, 32, 390), Q);
 		
 		NewContainer.gameObject.AddComponent(typeof(TrackedContainer));
 		

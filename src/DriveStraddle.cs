@@ -4,11 +4,43 @@ using Boo.Lang;
 using UnityScript.Lang;
 
 [System.Serializable]
+public class WheelColliders
+{
+	public WheelCollider left1Coll;
+
+	public WheelCollider left4Coll;
+
+	public WheelCollider right1Coll;
+
+	public WheelCollider right4Coll;
+}
+
+[System.Serializable]
+public class WheelTransforms
+{
+	public Transform left1Wheel;
+
+	public Transform left2Wheel;
+
+	public Transform left3Wheel;
+
+	public Transform left4Wheel;
+
+	public Transform right1Wheel;
+
+	public Transform right2Wheel;
+
+	public Transform right3Wheel;
+
+	public Transform right4Wheel;
+}
+
+[System.Serializable]
 public class DriveStraddle : MonoBehaviour
 {
-	public StraddleCommand guidance;
+	public VehicleCommand guidance;
 	
-	public StraddleControls controls;
+	public VehicleControls controls;
 	
 	public WheelColliders colliders;
 	
@@ -58,6 +90,8 @@ public class DriveStraddle : MonoBehaviour
 	private object cube;
 
 	public int gasdirection = 1;
+
+	public bool PickupMode = true;
 
 	public GameObject CarriedContainer;
 

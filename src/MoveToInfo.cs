@@ -7,5 +7,5 @@ using UnityEngine;
 [Serializable]
 public class MoveToInfo {
     public int nextPtIdx;
-    public object traj;
+    public UnityScript.Lang.Array traj;
 }

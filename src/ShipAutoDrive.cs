@@ -2,11 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum ShipDriveState {
-	Prompt, Start, DriveToOuterRing, PulledStraightPre, PulledStraight1, WaitForTugToPull, PulledStraight2,
-	RotateToDock1, RotateToDock2, RotateToDock3, RotateToDock4, RotateToDock5, RotateToDock6
-	}
-
 [Serializable]
 public class ShipAutoDrive : MonoBehaviour {
 	public GameObject ship;
@@ -25,7 +20,7 @@ public class ShipAutoDrive : MonoBehaviour {
 	TugboatBehavior tug1Sc;
 	TugboatBehavior tug2Sc;
 	SmoothLookAt camScLook;
-	CustomMouseOrbit camScOrbit;
+	PortCamControl camScOrbit;
 
 	Vector3 tug1Rel;
 	Vector3 tug2Rel;
@@ -60,7 +55,7 @@ public class ShipAutoDrive : MonoBehaviour {
 		tug2Sc = tug2.GetComponent<TugboatBehavior>();
 		
 		camScLook = theCam.GetComponent<SmoothLookAt>();
-		camScOrbit = theCam.GetComponent<CustomMouseOrbit>();
+		camScOrbit = theCam.GetComponent<PortCamControl>();
 		
 		messageQueue = new List<Message>();
 		

@@ -21,7 +21,7 @@ public class TugboatBehavior : MonoBehaviour {
 
 	public Transform marker;
 
-	public object moveInfo;
+	public MoveToInfo moveInfo;
 
 	public bool showRope;
 
