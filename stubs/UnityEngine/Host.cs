@@ -61,6 +61,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); toDestroy.Clear(); coroutines.Clear();
+			Physics.Clear();
 			pendingLevel = -1;
 			Time.timeSinceLevelLoad = 0;
 		}
@@ -413,6 +414,7 @@ namespace UnityEngine
 			Coroutine co = new Coroutine();
 			co.owner = owner;
 			co.stack.Push(routine);
+			co.steppedFrame = FrameCount;
 			Step(co);
 			if (!co.done) coroutines.Add(co);
 			return co;
@@ -447,7 +449,9 @@ namespace UnityEngine
 				if (co.owner == null || !co.owner.go.activeInHierarchy) { co.done = true; continue; }
 				if (Time.time + 1e-5f < co.resumeAt) continue;
 				if (co.waitFor != null && !co.waitFor.done) continue;
+				if (co.steppedFrame == FrameCount) continue;
 				co.waitFor = null;
+				co.steppedFrame = FrameCount;
 				Step(co);
 			}
 			coroutines.RemoveAll(c => c.done);

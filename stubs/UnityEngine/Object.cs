@@ -152,6 +152,7 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal float resumeAt;
+		internal int steppedFrame;
 		internal Coroutine waitFor;
 		internal bool done;
 	}

@@ -118,6 +118,8 @@ namespace UnityEngine
 		static readonly Dictionary<long, bool> touching = new Dictionary<long, bool>();
 		static readonly Dictionary<long, BoxCollider[]> touchingPairs = new Dictionary<long, BoxCollider[]>();
 
+		internal static void Clear() { touching.Clear(); touchingPairs.Clear(); }
+
 		static List<BoxCollider> Boxes()
 		{
 			List<BoxCollider> list = new List<BoxCollider>();
