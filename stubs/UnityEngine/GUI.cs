@@ -48,7 +48,6 @@ namespace UnityEngine
 
 		// ---- script side ----
 		public static void Label(Rect position, string text) { Draw("Label", position, text); }
-		public static void Label(Rect position, Texture image) { Draw("Label", position, Name(image)); }
 		public static void Box(Rect position, string text) { Draw("Box", position, text); }
 		public static void DrawTexture(Rect position, Texture image) { Draw("DrawTexture", position, Name(image)); }
 		public static string TextArea(Rect position, string text) { Draw("TextArea", position, text); return text; }

@@ -277,7 +277,7 @@ namespace UnityEngine
 			building = true;
 			GameObject dst = new GameObject(src.name);
 			building = keep;
-			dst.activeSelf = src.activeSelf; dst.layer = src.layer; dst.tag = src.tag;
+			dst.activeSelf = src.activeSelf; dst.layer = src.layer;
 			dst.tf.localPosition = src.tf.localPosition; dst.tf.localRotation = src.tf.localRotation; dst.tf.localScale = src.tf.localScale;
 			if (parent != null) { dst.tf.parentTf = parent; parent.children.Add(dst.tf); }
 			map[src] = dst; map[src.tf] = dst.tf;
@@ -418,11 +418,6 @@ namespace UnityEngine
 			Step(co);
 			if (!co.done) coroutines.Add(co);
 			return co;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach (Coroutine co in coroutines) if (co.owner == owner) co.done = true;
 		}
 
 		/// <summary>Runs the coroutine up to its next yield.</summary>

@@ -8,14 +8,9 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		KeypadPlus, KeypadMinus, KeypadEnter,
-		UpArrow, DownArrow, RightArrow, LeftArrow,
-		RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0, Mouse1, Mouse2
+		None, Escape, A, D, L, N, R, S, V, W,
+		Keypad2, Keypad3, Keypad4, Keypad6, Keypad8, Keypad9, KeypadPlus, KeypadMinus,
+		UpArrow, DownArrow, RightArrow, LeftArrow, LeftControl
 	}
 
 	public static class Input
@@ -24,7 +19,6 @@ namespace UnityEngine
 		static readonly HashSet<string> pendingDown = new HashSet<string>(), pendingUp = new HashSet<string>(), releaseNext = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly List<GameObject> picks = new List<GameObject>();
-		public static Vector3 mousePosition;
 
 		internal static void Reset()
 		{
@@ -44,7 +38,6 @@ namespace UnityEngine
 				case KeyCode.LeftArrow: return "left";
 				case KeyCode.RightArrow: return "right";
 				case KeyCode.LeftControl: return "left ctrl";
-				case KeyCode.RightControl: return "right ctrl";
 				case KeyCode.KeypadPlus: return "[+]";
 				case KeyCode.KeypadMinus: return "[-]";
 			}
@@ -90,16 +83,12 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode k) { return held.Contains(Key(k)); }
 		public static bool GetKey(string name) { return held.Contains(name); }
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(Key(k)); }
-		public static bool GetKeyDown(string name) { return down.Contains(name); }
 		public static bool GetKeyUp(KeyCode k) { return up.Contains(Key(k)); }
 		public static bool GetKeyUp(string name) { return up.Contains(name); }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static bool GetButton(string name) { return held.Contains(Button(name)); }
-		public static bool GetButtonDown(string name) { return down.Contains(Button(name)); }
 		public static bool GetButtonUp(string name) { return up.Contains(Button(name)); }
 		public static bool GetMouseButton(int button) { return held.Contains(Mouse(button)); }
-		public static bool GetMouseButtonDown(int button) { return down.Contains(Mouse(button)); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(Mouse(button)); }
 	}
 }

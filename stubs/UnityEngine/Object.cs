@@ -30,9 +30,7 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static void Destroy(Object obj) { Host.Destroy(obj, false); }
-		public static void Destroy(Object obj, float t) { Host.Destroy(obj, false); }
 		public static void DestroyImmediate(Object obj) { Host.Destroy(obj, true); }
-		public static Object Instantiate(Object original) { return Host.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Instantiate(original, position, rotation); }
 		public static Object FindObjectOfType(Type type) { return Host.FindObjectOfType(type); }
 	}
@@ -43,7 +41,6 @@ namespace UnityEngine
 		internal bool activeSelf = true;
 		internal Transform tf;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -59,14 +56,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool active { get { return activeSelf; } set { activeSelf = value; if (value) Host.Activated(this); } }
 		public bool activeInHierarchy { get { return activeSelf && (tf.parent == null || tf.parent.gameObject.activeInHierarchy); } }
-		public void SetActive(bool value) { active = value; }
 
 		public Rigidbody rigidbody { get { return (Rigidbody)GetComponent(typeof(Rigidbody)); } }
 		public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
 		public Renderer renderer { get { return (Renderer)GetComponent(typeof(Renderer)); } }
 		public AudioSource audio { get { return (AudioSource)GetComponent(typeof(AudioSource)); } }
-		public Camera camera { get { return (Camera)GetComponent(typeof(Camera)); } }
-		public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
 
 		public Component GetComponent(Type type)
 		{
@@ -85,11 +79,10 @@ namespace UnityEngine
 				if ((c = child.gameObject.GetComponentInChildren(type)) != null) return c;
 			return null;
 		}
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		public Component[] GetComponentsInChildren(Type type)
 		{
 			List<Component> found = new List<Component>();
-			Collect(type, includeInactive, found);
+			Collect(type, false, found);
 			return found.ToArray();
 		}
 		void Collect(Type type, bool includeInactive, List<Component> found)
@@ -113,22 +106,18 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tf; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool active { get { return go.active; } set { go.active = value; } }
 
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Collider collider { get { return go.collider; } }
 		public Renderer renderer { get { return go.renderer; } }
 		public AudioSource audio { get { return go.audio; } }
-		public Camera camera { get { return go.camera; } }
-		public Animation animation { get { return go.animation; } }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public Component GetComponent(string type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 		public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
 	}
 
 	public class Behaviour : Component
@@ -142,7 +131,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Host.StopCoroutines(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 

@@ -6,26 +6,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 	public enum ConfigurableJointMotion { Locked, Limited, Free }
 	public enum JointDriveMode { None, Position, Velocity, PositionAndVelocity }
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity, centerOfMass;
-		public float mass = 1, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true, freezeRotation;
-		public void AddForce(Vector3 force) { }
-		public void AddForce(Vector3 force, ForceMode mode) { }
-		public void AddRelativeForce(Vector3 force) { }
-		public void AddRelativeForce(Vector3 force, ForceMode mode) { }
+		public float mass = 1, drag;
+		public bool isKinematic, freezeRotation;
 		public void AddRelativeForce(float x, float y, float z) { }
-		public void AddTorque(Vector3 torque) { }
-		public void AddRelativeTorque(Vector3 torque) { }
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { }
 		public void AddRelativeTorque(float x, float y, float z) { }
 		public void AddForceAtPosition(Vector3 force, Vector3 position) { }
-		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { }
 	}
 
 	public class Collider : Component
@@ -54,7 +45,7 @@ namespace UnityEngine
 
 	public class WheelCollider : Collider
 	{
-		public float motorTorque, brakeTorque, steerAngle, rpm, radius = 0.5f, suspensionDistance = 0.1f;
+		public float motorTorque, brakeTorque, steerAngle, rpm, radius = 0.5f;
 	}
 
 	[Serializable]
@@ -75,8 +66,8 @@ namespace UnityEngine
 		public Rigidbody connectedBody;
 		public ConfigurableJointMotion xMotion, yMotion, zMotion, angularXMotion, angularYMotion, angularZMotion;
 		public SoftJointLimit linearLimit;
-		public JointDrive xDrive, yDrive, zDrive;
-		public Vector3 targetPosition, anchor, axis;
+		public JointDrive zDrive;
+		public Vector3 axis;
 	}
 
 	public struct RaycastHit
@@ -105,7 +96,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider;
-		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts = new ContactPoint[0];
 		public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : collider.transform; } }
 		public GameObject gameObject { get { return collider.gameObject; } }
@@ -130,9 +120,6 @@ namespace UnityEngine
 			return list;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(origin, direction, out h, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(origin, direction, out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(origin, direction, out h, distance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
 
@@ -274,8 +261,6 @@ namespace UnityEngine
 			{
 				Collision c = new Collision();
 				c.collider = other;
-				Rigidbody ra = self.attachedRigidbody, rb = other.attachedRigidbody;
-				c.relativeVelocity = (ra != null ? ra.velocity : Vector3.zero) - (rb != null ? rb.velocity : Vector3.zero);
 				ContactPoint p = new ContactPoint();
 				p.point = (self.transform.position + other.transform.position) * 0.5f;
 				p.normal = (self.transform.position - other.transform.position).normalized;
