@@ -93,22 +93,25 @@ namespace UnityEngine
 			Time.timeSinceLevelLoad += dt;
 			Input.BeginFrame();
 			Input.SendPicks();
-			foreach (MonoBehaviour b in Behaviours())
+			// One list serves the whole frame: scripts made later in it are not started yet, so
+			// they get no messages before the next frame's Start pass.
+			List<MonoBehaviour> live = Behaviours();
+			foreach (MonoBehaviour b in live)
 				if (!b.started && b.awoken && Runs(b)) { b.started = true; Send(b, "Start"); }
 			while (Time.fixedDeltaTime > 0 && fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
 			{
 				fixedTime += Time.fixedDeltaTime;
 				float keep = Time.deltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
-				SendAll("FixedUpdate");
+				SendAll(live, "FixedUpdate");
 				Physics.Pass();
 				Time.deltaTime = keep;
 			}
-			SendAll("Update");
+			SendAll(live, "Update");
 			RunCoroutines();
-			SendAll("LateUpdate");
+			SendAll(live, "LateUpdate");
 			GUI.BeginFrame();
-			SendAll("OnGUI");
+			SendAll(live, "OnGUI");
 			GUI.EndFrame();
 			FlushDestroys();
 			if (pendingLevel >= 0) { int level = pendingLevel; LoadLevel(level); }
@@ -125,9 +128,9 @@ namespace UnityEngine
 			return list;
 		}
 
-		static void SendAll(string message)
+		static void SendAll(List<MonoBehaviour> live, string message)
 		{
-			foreach (MonoBehaviour b in Behaviours())
+			foreach (MonoBehaviour b in live)
 				if (b.started && Runs(b)) Send(b, message);
 		}
 

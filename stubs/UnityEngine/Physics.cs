@@ -105,10 +105,10 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		static readonly Dictionary<long, bool> touching = new Dictionary<long, bool>();
-		static readonly Dictionary<long, BoxCollider[]> touchingPairs = new Dictionary<long, BoxCollider[]>();
+		/// <summary>The pairs that touched in the last pass, and whether each was a trigger.</summary>
+		static readonly Dictionary<long, KeyValuePair<BoxCollider[], bool>> touching = new Dictionary<long, KeyValuePair<BoxCollider[], bool>>();
 
-		internal static void Clear() { touching.Clear(); touchingPairs.Clear(); }
+		internal static void Clear() { touching.Clear(); }
 
 		static List<BoxCollider> Boxes()
 		{
@@ -222,17 +222,16 @@ namespace UnityEngine
 						if (now.Contains(key) || !Overlap(bounds[i], bounds[j])) continue;
 						now.Add(key);
 						bool was = touching.ContainsKey(key);
-						touching[key] = trigger;
-						touchingPairs[key] = new BoxCollider[] { ci, cj };
+						touching[key] = new KeyValuePair<BoxCollider[], bool>(new BoxCollider[] { ci, cj }, trigger);
 						if (trigger) { Tell(ci, cj, was ? "OnTriggerStay" : "OnTriggerEnter", true); }
 						else if (!was) Tell(ci, cj, "OnCollisionEnter", false);
 					}
 			foreach (long key in new List<long>(touching.Keys))
 			{
 				if (now.Contains(key)) continue;
-				BoxCollider[] pair = touchingPairs[key];
-				bool trigger = touching[key];
-				touching.Remove(key); touchingPairs.Remove(key);
+				BoxCollider[] pair = touching[key].Key;
+				bool trigger = touching[key].Value;
+				touching.Remove(key);
 				Tell(pair[0], pair[1], trigger ? "OnTriggerExit" : "OnCollisionExit", trigger);
 			}
 		}
