@@ -358,10 +358,9 @@ public class SimInit: MonoBehaviour {
 				while(found_end==0) {
 					sec_lines.Push(all_lines[i]);
 					
-					// A section ends on a line that starts with "End" and is longer than three
-					// characters, so a bare "End" with no trailing character (such as a carriage
-					// return) does not close it. The End line is still pushed into the section.
-					if ((all_lines[i].Length>3) && (all_lines[i].Substring(0,3)=="End")) found_end=1;
+					// A section ends on a line that starts with "End"; the End line is still
+					// pushed into the section.
+					if ((all_lines[i].Length>=3) && (all_lines[i].Substring(0,3)=="End")) found_end=1;
 					i++;
 					if (i>=all_lines.Length) found_end = 1;
 				}
