@@ -579,8 +579,6 @@ public class ShipAutoDrive : MonoBehaviour {
 	}
 	
 	public void OnGUI () {
-		if (Time.timeScale == 0) return;
-		
 		GUI.skin = null;
 		
 		// Everything below is laid out for a 1024x768 screen and stretched to the real screen

@@ -85,7 +85,7 @@ public class TugboatBehavior : MonoBehaviour {
 		State = TugState.DriveOnSide;
 		moveInfo = new MoveToInfo();
 		
-		((dynamic) moveInfo).nextPtIdx = TugCommand.Nothing;
+		((dynamic) moveInfo).nextPtIdx = (int) TugCommand.Nothing;
 		((dynamic) moveInfo).traj = new Array(new object[0]);
 		
 		Idle = true;
