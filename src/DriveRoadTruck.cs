@@ -240,7 +240,7 @@ public class DriveRoadTruck : MonoBehaviour {
     public void SetGas (float newgas) {
    		if (newgas>30) newgas=30;
    		if (newgas<0) newgas=0;
-   		controls.gas=newgas;    
+   		controls.gas=newgas*controls.direction;    
     }
     
 	//This method handles user input
@@ -290,8 +290,7 @@ public class DriveRoadTruck : MonoBehaviour {
 		
 		//Direction
 		if (Input.GetButtonUp ("ReverseToggle")==hl) {
-			// Flipped only on the button's release frame. The sign is shown in the GUI and is not
-			// applied to torque here.
+			// Flipped only on the button's release frame; SetGas applies the sign to the throttle.
 			controls.direction=controls.direction*-1;
 			}		
 

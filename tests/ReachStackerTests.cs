@@ -1,0 +1,185 @@
+using UnityEngine;
+using Xunit;
+
+static class ReachStackerScene
+{
+	/// <summary>Where a container stands from the stacker (facing +x, boom at rest) for its spreader to grip it.</summary>
+	public static readonly Vector3 Grip = new Vector3(5.23f, 0, 0.1f);
+
+	/// <summary>Loads the reachstacker scene and clicks Play, as the example does.</summary>
+	public static ReachStackerArcadeCoordinator Play()
+	{
+		Scenes.Register();
+		Host.LoadLevel(Host.LevelIndex("reachstacker"));
+		GUI.Click("Play");
+		Host.RunFrames(2);
+		return (ReachStackerArcadeCoordinator)Object.FindObjectOfType(typeof(ReachStackerArcadeCoordinator));
+	}
+
+	/// <summary>Moves the stacker to the target and locks it (the Pickup button); gives back where the
+	/// carried container sits from the stacker.</summary>
+	public static Vector3 LiftTarget(ReachStackerArcadeCoordinator game)
+	{
+		Transform stacker = game.ReachStacker.transform, target = game.TargetContainer.transform;
+		stacker.position = target.position - Grip;
+		Host.RunFrames(2);
+		Input.PressButton("Pickup");
+		Host.RunFrames(3);
+		return target.position - stacker.position;
+	}
+
+	/// <summary>Moves the stacker so that the container it carries is at p, and lets it go.</summary>
+	public static void SetDown(ReachStackerArcadeCoordinator game, Vector3 grip, Vector3 p)
+	{
+		game.ReachStacker.transform.position = p - grip;
+		Host.RunFrames(2);
+		Input.PressButton("Pickup");
+		Host.RunFrames(3);
+	}
+
+	/// <summary>Moves the truck through the waypoints of its current route, a frame each, standing in for its drive.</summary>
+	public static void DriveRoute(Transform truck)
+	{
+		NetworkScript network = GameObject.Find("TruckNetwork").GetComponent<NetworkScript>();
+		foreach (Vector3 p in network.splinePath.ToBuiltin(typeof(Vector3)))
+		{
+			if (truck == null) return;
+			truck.position = p;
+			Host.Frame();
+		}
+	}
+}
+
+/// <summary>Job 4: the reach stacker game: +100 for lifting the target, (1-d)*500 for setting it on the truck, next truck, bounds.</summary>
+public class ReachStackerGameTests
+{
+	[Fact]
+	public void LiftAndDeliveryScoreSendTheTruckOffAndLeavingTheYardEndsTheGame()
+	{
+		Host.Reset();
+		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
+		GameObject target = game.TargetContainer;
+		Assert.StartsWith("Block10Row", target.name);
+		Vector3 grip = ReachStackerScene.LiftTarget(game);
+		Assert.Equal(100, game.Score);
+
+		AIRoadTruck truck = game.myRoadTruck.GetComponent<AIRoadTruck>();
+		truck.transform.position = new Vector3(480, 32, 380);
+		ReachStackerScene.SetDown(game, grip, truck.ContainerPoint.position + new Vector3(0.5f, 0, 0));
+		Assert.InRange(game.Score, 349, 350);
+		Assert.True(truck.OkToGo);
+		Assert.Equal(2, game.RoadTrucks.length);
+		Assert.NotSame(truck.transform, game.myRoadTruck);
+		Assert.NotSame(target, game.TargetContainer);
+		Assert.Contains(GUI.Drawn, e => e.text == "$" + game.Score);
+		Assert.Contains(GUI.Drawn, e => e.text == "MinimapMarker");
+
+		game.ReachStacker.transform.position = new Vector3(470, 32, 420);
+		Host.RunFrames(2);
+		Assert.Contains(GUI.Drawn, e => e.text == "Get Back to Work!");
+		game.ReachStacker.transform.position = new Vector3(470, 32, 450);
+		Host.RunFrames(2);
+		Assert.Contains(GUI.Drawn, e => e.text == "Final Score: " + game.Score);
+	}
+}
+
+/// <summary>Job 5: driving the reach stacker by hand: gas, steer, reverse, brake, boom, camera, four-clamp pickup and drop.</summary>
+public class ReachStackerDrivingTests
+{
+	[Fact]
+	public void ControlsReachTheWheelsAndBoomAndTheClampsLockOneContainer()
+	{
+		Host.Reset();
+		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
+		DriveReachStacker drive = game.ReachStacker.GetComponent<DriveReachStacker>();
+		GameObject container = GameObject.Find("Block10Row6");
+		Input.PressButton("Pickup");
+		Host.RunFrames(3);
+		Assert.Null(drive.CarriedContainer);
+		game.ReachStacker.transform.position = container.transform.position - ReachStackerScene.Grip;
+		Host.RunFrames(2);
+		Input.PressButton("Pickup");
+		Host.RunFrames(3);
+		Assert.Same(drive.Implement.transform, container.transform.parent);
+		Assert.True(container.GetComponent<Rigidbody>().isKinematic);
+		Input.PressButton("Pickup");
+		Host.RunFrames(3);
+		Assert.Null(container.transform.parent);
+		Assert.False(container.GetComponent<Rigidbody>().isKinematic);
+
+		Input.SetAxis("Gas", -1);
+		Input.SetAxis("Steer", 0.5f);
+		Input.PressButton("ReverseToggle");
+		Input.PressButton("Fire3");
+		Input.KeyDown(KeyCode.Keypad8);
+		Input.KeyDown(KeyCode.Keypad9);
+		Input.KeyDown(KeyCode.Keypad6);
+		Host.RunFrames(1200);
+		Assert.Equal(-10, drive.colliders.frontLeftColl.motorTorque);
+		Assert.Equal(-25, drive.colliders.rearLeftColl.steerAngle);
+		Assert.Equal(1, drive.cameramode);
+		Assert.InRange(drive.boom.localEulerAngles.x, 310.9f, 311);
+		Assert.Equal(6.2f, drive.boomExtend.localPosition.z);
+		Assert.Equal(-3.05f, drive.boomLeftExtension.localPosition.x, 4);
+		Assert.Contains(GUI.Drawn, e => e.text == "Reverse");
+		Assert.Contains(GUI.Drawn, e => e.text == "- 10.00");
+		Input.PressButton("Brake");
+		Host.RunFrames(1);
+		Assert.Equal(1.4f, drive.controls.brake, 4);
+		Assert.Equal(0, drive.controls.gas);
+		Host.RunFrames(1);
+		Assert.Equal(0, drive.controls.brake);
+	}
+}
+
+/// <summary>Job 6: road trucks drive their TruckNetwork route, wait, stop for a vehicle in the bubble, and can be driven by hand.</summary>
+public class RoadTruckTests
+{
+	[Fact]
+	public void ReverseToggleReversesAHandDrivenTruck()
+	{
+		Host.Reset();
+		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
+		DriveRoadTruck truck = game.myRoadTruck.GetComponent<DriveRoadTruck>();
+		truck.GetComponent<GlobalInterface>().isControlled = true;
+		Input.SetAxis("Gas", -1);
+		Input.PressButton("ReverseToggle");
+		Host.RunFrames(4);
+		Assert.Equal(-1, truck.controls.direction);
+		Assert.Equal(-30, truck.controls.gas);
+		Assert.Equal(-30, truck.colliders.rearLeftColl.motorTorque);
+	}
+
+	[Fact]
+	public void TruckParksWaitsForOkToGoStopsForAVehicleAndLeavesByTheExit()
+	{
+		Host.Reset();
+		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
+		AIRoadTruck truck = game.myRoadTruck.GetComponent<AIRoadTruck>();
+		GlobalInterface gi = truck.GetComponent<GlobalInterface>();
+		Assert.Equal(new Vector3(376, 32, 380), GameObject.Find("Trailer(Clone)").transform.position);
+		Host.RunFrames(250);
+		Assert.Equal("Move To Parking Wait Spot", gi.ObjectText);
+		truck.transform.position = new Vector3(425, 32, 380);
+		Host.RunFrames(2);
+		Assert.Equal("Moving To Parking Spot", gi.ObjectText);
+		Assert.True(truck.DriveScript.controls.gas > 0);
+		game.ReachStacker.transform.position = truck.transform.position + new Vector3(6, 0, 0);
+		Host.RunFrames(2);
+		Assert.Equal(0, truck.DriveScript.controls.gas);
+		Assert.True(truck.DriveScript.controls.brake > 0);
+		Vector3 grip = ReachStackerScene.LiftTarget(game);
+		Host.RunFrames(30);
+		ReachStackerScene.DriveRoute(truck.transform);
+		Assert.Equal("Wait for Container", gi.ObjectText);
+		ReachStackerScene.SetDown(game, grip, truck.ContainerPoint.position);
+		Assert.True(truck.OkToGo);
+		Host.RunFrames(135);
+		Assert.Equal("Wait for Container", gi.ObjectText);
+		Host.RunFrames(20);
+		Assert.Equal("MoveToExit", gi.ObjectText);
+		ReachStackerScene.DriveRoute(truck.transform);
+		Host.RunFrames(1);
+		Assert.True(truck == null);
+	}
+}
