@@ -53,7 +53,7 @@ public class CraneControl : MonoBehaviour {
         ClampPosition = false;
     }
 
-    public bool IsClear() => true;
+    public bool IsClear() => GetComponent<AI_Crane>() == null || GetComponent<AI_Crane>().IsClear();
 
     public void Start() {
         tm = 0f;
