@@ -39,7 +39,7 @@ public class CreateStaticContainers : MonoBehaviour
                     float rand = UnityEngine.Random.value*2 + 2;
                     for (int k = 0; k < rand; k++)
                     {
-                        object contpos = UnityRuntimeServices.Invoke(GetComponent("Globals"), "CalcContainerPosition", new object[] { block, row, tier, k }, typeof(MonoBehaviour));
+                        object contpos = UnityRuntimeServices.Invoke(GetComponent("Globals"), "CalcContainerPosition", new object[] { block, row, tier, k + 1 }, typeof(MonoBehaviour));
                         orient = (Quaternion) UnityRuntimeServices.Invoke(GetComponent("Globals"), "CalcContainerOrientation", new object[] { block, row, tier }, typeof(MonoBehaviour));
                         float r = UnityEngine.Random.value;
                         // w is in [0, 4.99] and truncates to 0 to 4, so contTemplate needs at
