@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 17: GenContainersForYard fills blocks 1..9 with its live counts under liveGo.</summary>
+public class YardGenTests
+{
+	[Fact]
+	public void EachBlockGetsItsLiveCountInWalkOrderUnderLiveGo()
+	{
+		Host.Reset();
+		Scenes.Register();
+		Host.LoadLevel(Host.LevelIndex("crane"));
+		Host.RunFrames(1);
+		GenContainersForYard yard = (GenContainersForYard)Object.FindObjectOfType(typeof(GenContainersForYard));
+		List<Vector3> expected = new List<Vector3>(), made = new List<Vector3>();
+		for (int b = 1; b <= 9; b++)
+		{
+			int cols = b > 3 ? 7 : 4;
+			for (int i = 0; i < yard.numLiveContainers[b - 1]; i++) expected.Add(yard.CalcContainerPosition(b, i / cols + 1, i % cols + 1, 1));
+		}
+		foreach (Transform container in yard.liveGo.transform) made.Add(container.position);
+		Assert.Equal(expected, made);
+		Assert.NotNull(yard.deadGo.GetComponent("CombineChildren"));
+	}
+}
