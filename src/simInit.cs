@@ -505,10 +505,9 @@ public class SimInit: MonoBehaviour {
 						
 						float aaa=UnityEngine.Random.value;
 						// With one type listed, that value is used as a template index. With
-						// several, the random index runs from 0 to count-2, so it is a position in
-						// contTemplate, not a listed type value.
+						// several, a listed type is picked at a random position from 0 to count-2.
 						if (cont.types.Length==1) index =cont.types[0];
-						else index = (int)(aaa * (cont.types.Length-1));
+						else index = cont.types[(int)(aaa * (cont.types.Length-1))];
 						a = (Transform)Instantiate(contTemplate[index],transPos,myQuaternion);
 										
 						a.parent = cabNull.transform;
@@ -546,7 +545,7 @@ public class SimInit: MonoBehaviour {
 							transPos = obj.transform.TransformPoint(transPos);
 							
 							if (spec.contTypes.Length==1) index=spec.contTypes[0];
-							else index = (int)(UnityEngine.Random.value*(spec.contTypes.Length-1));
+							else index = spec.contTypes[(int)(UnityEngine.Random.value*(spec.contTypes.Length-1))];
 							
 							a = (Transform)Instantiate(contTemplate[index],transPos,myQuaternion);
 						}
