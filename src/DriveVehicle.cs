@@ -173,11 +173,13 @@ public class DriveVehicle : MonoBehaviour {
 		float steerSize;
 
 		
-		//Set Global variables to their associated class member variables
-		Globals.g_Throttle =	controls.gas;
-		Globals.g_Brake =		controls.brake;
-		Globals.g_Steer =		controls.steer;
-		Globals.g_Direction =	controls.direction;
+		//Set Global variables to their associated class member variables (while driven: they are the panel's)
+		if (((GlobalInterface)GetComponent(typeof(GlobalInterface))).isControlled) {
+			Globals.g_Throttle =	controls.gas;
+			Globals.g_Brake =		controls.brake;
+			Globals.g_Steer =		controls.steer;
+			Globals.g_Direction =	controls.direction;
+		}
 		
 		// we don't make the car roll backwards
         if (controls.brake < 0) {controls.brake=0;}
