@@ -23,12 +23,21 @@ namespace UnityEngine
 		static readonly List<GUIElement> drawing = new List<GUIElement>();
 		static List<GUIElement> drawn = new List<GUIElement>();
 		static string click;
+		static int clickSkip;
 
 		// ---- host side ----
 		/// <summary>What the OnGUI passes of the last frame drew.</summary>
 		public static IList<GUIElement> Drawn { get { return drawn.AsReadOnly(); } }
-		/// <summary>Clicks the button (or toggle) showing this text or texture in the next frame.</summary>
-		public static void Click(string text) { click = text; ClickHit = false; }
+		/// <summary>Clicks the button (or toggle) showing this text or texture in the next frame;
+		/// "TEXT#N" clicks the Nth of the buttons that show the same text.</summary>
+		public static void Click(string text)
+		{
+			int hash = text.LastIndexOf('#'), n;
+			bool nth = hash > 0 && int.TryParse(text.Substring(hash + 1), out n) && n > 0;
+			click = nth ? text.Substring(0, hash) : text;
+			clickSkip = nth ? int.Parse(text.Substring(hash + 1)) - 1 : 0;
+			ClickHit = false;
+		}
 		/// <summary>Whether the last click found its button.</summary>
 		public static bool ClickHit;
 
@@ -40,7 +49,7 @@ namespace UnityEngine
 		static string Name(Texture t) { return t == null ? "" : t.name; }
 		static bool Clicked(string text)
 		{
-			if (click == null || text != click) return false;
+			if (click == null || text != click || clickSkip-- > 0) return false;
 			click = null;
 			ClickHit = true;
 			return true;
