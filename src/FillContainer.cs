@@ -70,9 +70,8 @@ public class FillContainer : MonoBehaviour {
 				// Stack height is a random 0 to 5, so a column can be left empty.
 				r=(int) (UnityEngine.Random.value*6);
 				if (numContainers>500 && r<3) r=5;
-				// Row 1 is capped at 3 levels to match ContainerPosition's limit. For row 2 a
-				// height of 4 or 5 yields zero positions.
-				if (x<2 && r>3) r=3;
+				// Rows 1 and 2 are capped at 3 levels to match ContainerPosition's limit.
+				if (x<3 && r>3) r=3;
 				for (l=1; l<(r+1); l++) {
 				
 					//transform the container position from head space to world space

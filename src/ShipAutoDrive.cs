@@ -106,7 +106,7 @@ public class ShipAutoDrive : MonoBehaviour {
 			// Tow thrust fades linearly to 0 as the distance to RotationPoint falls from 50 to 0.
 			control.thrust = Mathf.Lerp(0, 500, Mathf.Min(1, (bndary / 50)));
 
-			var angle1 = Vector3.Angle(transform.forward, dirE - transform.position);
+			var angle1 = Vector3.Angle(transform.forward, RotationPoint - transform.position);
 			if (Vector3.Cross(transform.forward, RotationPoint - transform.position).y > 0)
 				control.steer = 13 * angle1;
 			else

@@ -143,10 +143,10 @@ public class TugboatBehavior : MonoBehaviour {
 		double derivative;
 		
 		val = sign * angle;
-		// PID on the signed heading error; steer_prev_err is never updated here, so the derivative
-		// term is measured against 0.
+		// PID on the signed heading error; the derivative is taken against the last frame's error.
 		steer_integ = (dynamic) steer_integ + (val * Time.deltaTime);
 		derivative = (val - (dynamic) steer_prev_err) / Time.deltaTime;
+		steer_prev_err = val;
 		
 		control.steer = ((((15.5f * val) + ((0.45f * (dynamic) steer_integ))) + (0.65f * derivative)));
 
