@@ -7,9 +7,10 @@ public class MiniMap: MonoBehaviour
 		
 		public void Start () 
 		{
+			StartCoroutine(RenderTimer());
 		}
 		/// <summary>
-		/// Renders the minimap camera once per frame while running; nothing here starts it.
+		/// Renders the minimap camera once per frame while running; Start starts it.
 		/// </summary>
 		public IEnumerator RenderTimer () 
 		{

@@ -45,4 +45,32 @@ public class PathFindingTests
 		Assert.Equal(d.transform.position, (Vector3)spline[11]);
 		Assert.True(d.GetComponent<NetworkNodeScript>().isExit);
 	}
+
+	[Fact]
+	public void AnExitIsNoEntryAndASingleNodePathIsReturnedAsItIs()
+	{
+		Host.Reset();
+		NetworkScript network = null;
+		GameObject a = null, b = null;
+		Host.Build(() =>
+		{
+			GameObject net = new GameObject("TruckNetwork");
+			network = net.AddComponent<NetworkScript>();
+			a = Node(net.transform, "A", 0, 0);
+			b = Node(net.transform, "B", 30, 0);
+			Link(a, b);
+			Link(b, new GameObject[] { null });
+			a.GetComponent<NetworkNodeScript>().isEntry = true;
+			b.GetComponent<NetworkNodeScript>().isEntry = true;
+		});
+		Host.RunFrames(1);
+
+		// B's first slot is empty, so it is an exit and no longer an entry: the path from beside B
+		// starts at A, which is also its end.
+		UnityScript.Lang.Array spline = network.FindPath(new Vector3(29, 0, 0), new Vector3(1, 0, 0));
+
+		Assert.False(b.GetComponent<NetworkNodeScript>().isEntry);
+		Assert.Equal(new object[] { a.transform }, network.thePath.ToBuiltin(typeof(object)));
+		Assert.Equal(new object[] { a.transform.position }, spline.ToBuiltin(typeof(object)));
+	}
 }
