@@ -1,7 +1,7 @@
 // The example host: loads a scene and runs the steps given on the command line.
 //   dotnet run --project example -- SCENE [STEP ...]
 // Steps: N (run N frames), click=TEXT, key=NAME, keyup=NAME, axis=NAME:V, button=NAME,
-// pick=OBJECT, move=OBJECT:x,y,z, show.
+// mouse=B, mouseup=B (hold and release mouse button B), pick=OBJECT, move=OBJECT:x,y,z, show.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -53,6 +53,12 @@ public static class Program
 			case "keyup":
 				if (!Enum.TryParse(arg, out key)) return "unknown key " + arg;
 				if (verb == "key") Input.KeyDown(key); else Input.KeyUp(key);
+				return null;
+			case "mouse":
+			case "mouseup":
+				int b;
+				if (!int.TryParse(arg, out b)) return "unknown mouse button " + arg;
+				if (verb == "mouse") Input.MouseDown(b); else Input.MouseUp(b);
 				return null;
 			case "axis":
 				string[] axis = arg.Split(':');
