@@ -1,7 +1,8 @@
 // The example host: loads a scene and runs the steps given on the command line.
 //   dotnet run --project example -- SCENE [STEP ...]
 // Steps: N (run N frames), click=TEXT, key=NAME, keyup=NAME, axis=NAME:V, button=NAME,
-// mouse=B, mouseup=B (hold and release mouse button B), pick=OBJECT, move=OBJECT:x,y,z, show.
+// mouse=B, mouseup=B (hold and release mouse button B), pick=OBJECT, move=OBJECT:x,y,z[,heading],
+// seed=N, show.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -49,6 +50,11 @@ public static class Program
 		{
 			case "click": GUI.Click(arg); return null;
 			case "button": Input.PressButton(arg); return null;
+			case "seed":
+				int seed;
+				if (!int.TryParse(arg, out seed)) return "malformed seed";
+				UnityEngine.Random.seed = seed;
+				return null;
 			case "key":
 			case "keyup":
 				if (!Enum.TryParse(arg, out key)) return "unknown key " + arg;
@@ -74,11 +80,13 @@ public static class Program
 			case "move":
 				int colon = arg.LastIndexOf(':');
 				string[] xyz = colon < 0 ? new string[0] : arg.Substring(colon + 1).Split(',');
-				float x = 0, y = 0, z = 0;
-				if (xyz.Length != 3 || !Number(xyz[0], out x) || !Number(xyz[1], out y) || !Number(xyz[2], out z)) return "malformed position";
+				float x = 0, y = 0, z = 0, heading = 0;
+				if (xyz.Length < 3 || xyz.Length > 4 || !Number(xyz[0], out x) || !Number(xyz[1], out y) || !Number(xyz[2], out z)) return "malformed position";
+				if (xyz.Length == 4 && !Number(xyz[3], out heading)) return "malformed heading";
 				GameObject moved = GameObject.Find(arg.Substring(0, colon));
 				if (moved == null) return "no object " + arg.Substring(0, colon);
 				moved.transform.position = new Vector3(x, y, z);
+				if (xyz.Length == 4) moved.transform.rotation = Quaternion.Euler(0, heading, 0);
 				return null;
 		}
 		return "unknown step";

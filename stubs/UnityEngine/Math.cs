@@ -401,6 +401,8 @@ namespace UnityEngine
         static int s_seed = Environment.TickCount;
         static System.Random s_rng = new System.Random(s_seed);
 
+        /// <summary>Sets the seed: the same seed gives the same run of values.</summary>
+        public static int seed { get { return s_seed; } set { s_seed = value; s_rng = new System.Random(value); } }
         public static float value { get { return (float)(s_rng.Next() / (double)(int.MaxValue - 1)); } }
         public static int Range(int min, int max)
         {
