@@ -102,39 +102,8 @@ public static partial class Scenes
 		bubble.AddComponent<VehicleCollision>();
 		Box(bubble, new Vector3(5, 4, 6), true);
 
-		// The reach stacker (driven by hand only).
-		GameObject stacker = Obj("ReachStacker", templates, 0, 0, 0);
-		Box(stacker, new Vector3(4, 4, 8), false).center = new Vector3(0, 2, 0);
-		stacker.AddComponent<Rigidbody>();
-		stacker.AddComponent<GlobalInterface>();
-		stacker.AddComponent<AudioSource>();
-		DriveReachStacker rs = stacker.AddComponent<DriveReachStacker>();
-		stacker.AddComponent<ReachStackerManual>();
-		rs.boom = Obj("Boom", stacker.transform, 0, 4, -2).transform;
-		rs.boomHydrau = Obj("BoomHydrau", rs.boom, 0, 3, 0).transform;
-		rs.boomExtend = Obj("BoomExtend", rs.boom, 0, 4, 6).transform;
-		rs.boomHead = Obj("BoomHead", rs.boomExtend, 0, 4, 10).transform;
-		rs.Implement = Obj("Implement", rs.boomHead, 0, 4, 10);
-		rs.boomLeftExtension = Obj("BoomLeftExtension", rs.Implement.transform, -4.05f, 4, 10).transform;
-		rs.boomRightExtension = Obj("BoomRightExtension", rs.Implement.transform, 3.93f, 4, 10).transform;
-		rs.FrontLeftClamp = PortClamp("Snap1Collider", rs.Implement.transform, -1, 5.8f);
-		rs.FrontRightClamp = PortClamp("Snap2Collider", rs.Implement.transform, 1, 5.8f);
-		rs.BackLeftClamp = PortClamp("Snap3Collider", rs.Implement.transform, -1, -5.8f);
-		rs.BackRightClamp = PortClamp("Snap4Collider", rs.Implement.transform, 1, -5.8f);
-		rs.Cam_Main = PortCam("Cam_Main", stacker.transform, 0, 5, -8);
-		rs.Cam_Implement = PortCam("Cam_Implement", rs.Implement.transform, 0, 4, 10);
-		rs.aclip_Lock = Sound("Lock");
-		rs.aclip_NoLock = Sound("NoLock");
-		rs.colliders.frontRightColl = PortWheel(stacker.transform, "FrontRight", 1.5f, 2);
-		rs.colliders.frontLeftColl = PortWheel(stacker.transform, "FrontLeft", -1.5f, 2);
-		rs.colliders.rearRightColl = PortWheel(stacker.transform, "RearRight", 1.5f, -3);
-		rs.colliders.rearLeftColl = PortWheel(stacker.transform, "RearLeft", -1.5f, -3);
-		rs.wheels.frontRightWheel = rs.colliders.frontRightColl.transform;
-		rs.wheels.frontLeftWheel = rs.colliders.frontLeftColl.transform;
-		rs.wheels.rearRightWheel_steer = rs.colliders.rearRightColl.transform;
-		rs.wheels.rearLeftWheel_steer = rs.colliders.rearLeftColl.transform;
-		rs.wheels.rearRightWheel_rot = Obj("RearRightRot", rs.wheels.rearRightWheel_steer, 1.5f, 0.5f, -3).transform;
-		rs.wheels.rearLeftWheel_rot = Obj("RearLeftRot", rs.wheels.rearLeftWheel_steer, -1.5f, 0.5f, -3).transform;
+		// The reach stacker (driven by hand only), as in level 2.
+		GameObject stacker = ReachStackerVehicle(templates);
 
 		// The port tractor (driven by hand only).
 		GameObject tractor = Obj("PortTractor", templates, 0, 0, 0);

@@ -20,40 +20,8 @@ public static partial class Scenes
 		yard.contTemplate = new Transform[5];
 		for (int i = 0; i < 5; i++) yard.contTemplate[i] = Obj("Container" + (i + 1), templates, 0, 0, 0).transform;
 
-		// the reach stacker, built facing +z at the origin and then placed: the implement is 3.45
-		// above a carried container, whose long side lies along the implement's x
-		GameObject rs = new GameObject("ReachStacker");
-		rs.AddComponent<Rigidbody>();
-		rs.AddComponent<AudioSource>();
-		Box(rs, new Vector3(3, 4, 7), false).center = new Vector3(0, 2, 0);
-		rs.AddComponent<GlobalInterface>();
-		DriveReachStacker drive = rs.AddComponent<DriveReachStacker>();
-		rs.AddComponent<ReachStackerManual>();
-		drive.colliders.frontRightColl = RsWheel("FrontRightColl", rs.transform, 1.2f, 2);
-		drive.colliders.frontLeftColl = RsWheel("FrontLeftColl", rs.transform, -1.2f, 2);
-		drive.colliders.rearRightColl = RsWheel("RearRightColl", rs.transform, 1.2f, -2);
-		drive.colliders.rearLeftColl = RsWheel("RearLeftColl", rs.transform, -1.2f, -2);
-		drive.wheels.frontRightWheel = Obj("FrontRightWheel", rs.transform, 1.2f, 0.5f, 2).transform;
-		drive.wheels.frontLeftWheel = Obj("FrontLeftWheel", rs.transform, -1.2f, 0.5f, 2).transform;
-		drive.wheels.rearRightWheel_steer = Obj("RearRightSteer", rs.transform, 1.2f, 0.5f, -2).transform;
-		drive.wheels.rearRightWheel_rot = Obj("RearRightWheel", drive.wheels.rearRightWheel_steer, 1.2f, 0.5f, -2).transform;
-		drive.wheels.rearLeftWheel_steer = Obj("RearLeftSteer", rs.transform, -1.2f, 0.5f, -2).transform;
-		drive.wheels.rearLeftWheel_rot = Obj("RearLeftWheel", drive.wheels.rearLeftWheel_steer, -1.2f, 0.5f, -2).transform;
-		drive.boomHydrau = Obj("BoomHydrau", rs.transform, 0, 2, 0).transform;
-		drive.boom = Obj("Boom", rs.transform, 0, 3.45f, 1).transform;
-		drive.boomExtend = Obj("BoomExtend", drive.boom, 0, 3.45f, 1).transform;
-		drive.boomHead = Obj("BoomHead", drive.boomExtend, 0, 3.45f, 6).transform;
-		drive.Implement = Obj("Implement", drive.boomHead, 0, 3.45f, 6);
-		drive.boomLeftExtension = Obj("LeftSide", drive.Implement.transform, -4.05f, 3.45f, 6).transform;
-		drive.boomRightExtension = Obj("RightSide", drive.Implement.transform, 3.93f, 3.45f, 6).transform;
-		drive.FrontLeftClamp = RsClamp("FrontLeftClamp", drive.boomLeftExtension, -5.6f, 6.13f);
-		drive.BackLeftClamp = RsClamp("BackLeftClamp", drive.boomLeftExtension, -5.6f, 4.33f);
-		drive.FrontRightClamp = RsClamp("FrontRightClamp", drive.boomRightExtension, 5.4f, 6.13f);
-		drive.BackRightClamp = RsClamp("BackRightClamp", drive.boomRightExtension, 5.4f, 4.33f);
-		drive.aclip_Lock = Sound("Lock");
-		drive.aclip_NoLock = Sound("NoLock");
-		drive.Cam_Main = RsCamera("Cam_Main", rs.transform, 0, 6, -10, 10, 0);
-		drive.Cam_Implement = RsCamera("Cam_Implement", rs.transform, 0, 4, 5, 20, 0);
+		GameObject rs = ReachStackerVehicle(null);
+		DriveReachStacker drive = rs.GetComponent<DriveReachStacker>();
 		rs.transform.position = new Vector3(420, 32, 313);
 		rs.transform.rotation = Quaternion.Euler(0, 90, 0);
 
@@ -124,6 +92,45 @@ public static partial class Scenes
 		coordinator.llcTexture = Blank("LLC");
 		coordinator.lrcTexture = Blank("LRC");
 		coordinator.minimapTexture = Blank("MinimapMarker");
+	}
+
+	/// <summary>The reach stacker, built facing +z at the origin (levels 2 and 4): the implement is
+	/// 3.45 above a carried container, whose long side lies along the implement's x.</summary>
+	static GameObject ReachStackerVehicle(Transform parent)
+	{
+		GameObject rs = Obj("ReachStacker", parent, 0, 0, 0);
+		rs.AddComponent<Rigidbody>();
+		rs.AddComponent<AudioSource>();
+		Box(rs, new Vector3(3, 4, 7), false).center = new Vector3(0, 2, 0);
+		rs.AddComponent<GlobalInterface>();
+		DriveReachStacker drive = rs.AddComponent<DriveReachStacker>();
+		rs.AddComponent<ReachStackerManual>();
+		drive.colliders.frontRightColl = RsWheel("FrontRightColl", rs.transform, 1.2f, 2);
+		drive.colliders.frontLeftColl = RsWheel("FrontLeftColl", rs.transform, -1.2f, 2);
+		drive.colliders.rearRightColl = RsWheel("RearRightColl", rs.transform, 1.2f, -2);
+		drive.colliders.rearLeftColl = RsWheel("RearLeftColl", rs.transform, -1.2f, -2);
+		drive.wheels.frontRightWheel = Obj("FrontRightWheel", rs.transform, 1.2f, 0.5f, 2).transform;
+		drive.wheels.frontLeftWheel = Obj("FrontLeftWheel", rs.transform, -1.2f, 0.5f, 2).transform;
+		drive.wheels.rearRightWheel_steer = Obj("RearRightSteer", rs.transform, 1.2f, 0.5f, -2).transform;
+		drive.wheels.rearRightWheel_rot = Obj("RearRightWheel", drive.wheels.rearRightWheel_steer, 1.2f, 0.5f, -2).transform;
+		drive.wheels.rearLeftWheel_steer = Obj("RearLeftSteer", rs.transform, -1.2f, 0.5f, -2).transform;
+		drive.wheels.rearLeftWheel_rot = Obj("RearLeftWheel", drive.wheels.rearLeftWheel_steer, -1.2f, 0.5f, -2).transform;
+		drive.boomHydrau = Obj("BoomHydrau", rs.transform, 0, 2, 0).transform;
+		drive.boom = Obj("Boom", rs.transform, 0, 3.45f, 1).transform;
+		drive.boomExtend = Obj("BoomExtend", drive.boom, 0, 3.45f, 1).transform;
+		drive.boomHead = Obj("BoomHead", drive.boomExtend, 0, 3.45f, 6).transform;
+		drive.Implement = Obj("Implement", drive.boomHead, 0, 3.45f, 6);
+		drive.boomLeftExtension = Obj("LeftSide", drive.Implement.transform, -4.05f, 3.45f, 6).transform;
+		drive.boomRightExtension = Obj("RightSide", drive.Implement.transform, 3.93f, 3.45f, 6).transform;
+		drive.FrontLeftClamp = RsClamp("FrontLeftClamp", drive.boomLeftExtension, -5.6f, 6.13f);
+		drive.BackLeftClamp = RsClamp("BackLeftClamp", drive.boomLeftExtension, -5.6f, 4.33f);
+		drive.FrontRightClamp = RsClamp("FrontRightClamp", drive.boomRightExtension, 5.4f, 6.13f);
+		drive.BackRightClamp = RsClamp("BackRightClamp", drive.boomRightExtension, 5.4f, 4.33f);
+		drive.aclip_Lock = Sound("Lock");
+		drive.aclip_NoLock = Sound("NoLock");
+		drive.Cam_Main = RsCamera("Cam_Main", rs.transform, 0, 6, -10, 10, 0);
+		drive.Cam_Implement = RsCamera("Cam_Implement", rs.transform, 0, 4, 5, 20, 0);
+		return rs;
 	}
 
 	static WheelCollider RsWheel(string name, Transform parent, float x, float z) { return Obj(name, parent, x, 0.5f, z).AddComponent<WheelCollider>(); }
