@@ -14,8 +14,7 @@ public static partial class Scenes
 		container.AddComponent<Rigidbody>();
 		Box(container, new Vector3(2.44f, 2.6f, 12.2f), false).center = new Vector3(0, 1.3f, 0);
 
-		GameObject startCam = Obj("StartCam", null, 150, 80, 300);
-		startCam.AddComponent<Camera>();
+		GameObject startCam = Cam("StartCam", null, 150, 80, 300, 0, 0);
 		startCam.AddComponent<SepiaToneEffect>();
 
 		// The crane: the gantry travels along z, the cart (26 units out at rest) along its x.
@@ -59,11 +58,9 @@ public static partial class Scenes
 		GameObject network = new GameObject("StraddleNetwork");
 		network.AddComponent<NetworkScript>();
 		network.AddComponent<CustomSplineController>();
-		GameObject toYard = Obj("ToYard", network.transform, 200, 32, 560);
-		toYard.AddComponent<NetworkNodeScript>().Adjacent = new GameObject[] { null };
-		NetworkNodeScript fromCrane = Obj("FromCrane", network.transform, 121, 32, 450).AddComponent<NetworkNodeScript>();
-		fromCrane.Adjacent = new GameObject[] { toYard };
-		fromCrane.isEntry = true;
+		NetworkNodeScript toYard = Node(network.transform, "ToYard", 200, 560, false);
+		toYard.Adjacent = new GameObject[] { null };
+		Node(network.transform, "FromCrane", 121, 450, true).Adjacent = new GameObject[] { toYard.gameObject };
 
 		GameObject game = new GameObject("CraneGame");
 		CraneArcadeCoordinator arcade = game.AddComponent<CraneArcadeCoordinator>();
@@ -133,10 +130,8 @@ public static partial class Scenes
 		drive.FrontRightClamp = Clamp("Snap2Collider", drive.Implement, 1.1f, 5.8f).GetComponent<Collider>();
 		drive.BackLeftClamp = Clamp("Snap3Collider", drive.Implement, -1.1f, -5.8f).GetComponent<Collider>();
 		drive.BackRightClamp = Clamp("Snap4Collider", drive.Implement, 1.1f, -5.8f).GetComponent<Collider>();
-		drive.CabinCamera = Obj("CabinCamera", straddle.transform, 0, 12, 3);
-		drive.ImplementCamera = Obj("ImplementCamera", drive.Implement, 0, 2.6f, 0);
-		drive.CabinCamera.AddComponent<Camera>();
-		drive.ImplementCamera.AddComponent<Camera>();
+		drive.CabinCamera = Cam("CabinCamera", straddle.transform, 0, 12, 3, 0, 0);
+		drive.ImplementCamera = Cam("ImplementCamera", drive.Implement, 0, 2.6f, 0, 0, 0);
 		drive.wheels.left1Wheel = Wheel(straddle, "WheelL1", -2, 5);
 		drive.wheels.left2Wheel = Wheel(straddle, "WheelL2", -2, 2);
 		drive.wheels.left3Wheel = Wheel(straddle, "WheelL3", -2, -2);

@@ -52,8 +52,8 @@ public static partial class Scenes
 		GameObject cart = Obj("Cart", crane.transform, 0, 50, 0);
 		control.wholeCart = cart.transform;
 		control.wholeCartRigid = cart.AddComponent<Rigidbody>();
-		control.CabinCamera = PortCam("CabinCamera", cart.transform, 0, 0, 0);
-		control.ImplementCamera = PortCam("ImplementCamera", cart.transform, 0, -2, 0);
+		control.CabinCamera = Cam("CabinCamera", cart.transform, 0, 0, 0, 0, 0);
+		control.ImplementCamera = Cam("ImplementCamera", cart.transform, 0, -2, 0, 0, 0);
 		control.lineR = Obj("Cables", crane.transform, 0, 0, 0).AddComponent<LineRenderer>();
 		control.mainLineR = Obj("MainCable", crane.transform, 0, 0, 0).AddComponent<LineRenderer>();
 		control.branding = new MeshRenderer[5];
@@ -83,13 +83,13 @@ public static partial class Scenes
 		drive.FrontRightClamp = PortClamp("Snap2Collider", drive.Implement, 1, 5.8f);
 		drive.BackLeftClamp = PortClamp("Snap3Collider", drive.Implement, -1, -5.8f);
 		drive.BackRightClamp = PortClamp("Snap4Collider", drive.Implement, 1, -5.8f);
-		drive.CabinCamera = PortCam("CabinCamera", straddle.transform, 1.5f, 12, 4);
-		drive.ImplementCamera = PortCam("ImplementCamera", drive.Implement, 0, 0, 0);
+		drive.CabinCamera = Cam("CabinCamera", straddle.transform, 1.5f, 12, 4, 0, 0);
+		drive.ImplementCamera = Cam("ImplementCamera", drive.Implement, 0, 0, 0, 0, 0);
 		panel.Cam_Main = drive.CabinCamera;
-		drive.colliders.left1Coll = PortWheel(straddle.transform, "Left1", -1.6f, 4);
-		drive.colliders.left4Coll = PortWheel(straddle.transform, "Left4", -1.6f, -4);
-		drive.colliders.right1Coll = PortWheel(straddle.transform, "Right1", 1.6f, 4);
-		drive.colliders.right4Coll = PortWheel(straddle.transform, "Right4", 1.6f, -4);
+		drive.colliders.left1Coll = WheelColl(straddle.transform, "Left1", -1.6f, 4);
+		drive.colliders.left4Coll = WheelColl(straddle.transform, "Left4", -1.6f, -4);
+		drive.colliders.right1Coll = WheelColl(straddle.transform, "Right1", 1.6f, 4);
+		drive.colliders.right4Coll = WheelColl(straddle.transform, "Right4", 1.6f, -4);
 		drive.wheels.left1Wheel = drive.colliders.left1Coll.transform;
 		drive.wheels.left2Wheel = Obj("Left2", straddle.transform, -1.6f, 0.5f, 1.3f).transform;
 		drive.wheels.left3Wheel = Obj("Left3", straddle.transform, -1.6f, 0.5f, -1.3f).transform;
@@ -114,14 +114,14 @@ public static partial class Scenes
 		FP_GuiCode tractorPanel = tractor.AddComponent<FP_GuiCode>();
 		pt.HitchRotation = Obj("Hitch", tractor.transform, 0, 1.5f, -2).transform;
 		pt.HitchColliderXform = Obj("HitchCollider", pt.HitchRotation, 0, 1.5f, -2).transform;
-		pt.Cam_Main = PortCam("Cam_Main", tractor.transform, 0, 4, -10);
-		pt.Cam_Rear = PortCam("Cam_Rear", tractor.transform, 0, 3, -3);
-		pt.Cam_TopDown = PortCam("Cam_TopDown", tractor.transform, 0, 30, 0);
+		pt.Cam_Main = Cam("Cam_Main", tractor.transform, 0, 4, -10, 0, 0);
+		pt.Cam_Rear = Cam("Cam_Rear", tractor.transform, 0, 3, -3, 0, 0);
+		pt.Cam_TopDown = Cam("Cam_TopDown", tractor.transform, 0, 30, 0, 0, 0);
 		tractorPanel.Cam_Main = pt.Cam_Main;
-		pt.colliders.frontRightColl = PortWheel(tractor.transform, "FrontRight", 1, 2);
-		pt.colliders.frontLeftColl = PortWheel(tractor.transform, "FrontLeft", -1, 2);
-		pt.colliders.rearRightColl = PortWheel(tractor.transform, "RearRight", 1, -2);
-		pt.colliders.rearLeftColl = PortWheel(tractor.transform, "RearLeft", -1, -2);
+		pt.colliders.frontRightColl = WheelColl(tractor.transform, "FrontRight", 1, 2);
+		pt.colliders.frontLeftColl = WheelColl(tractor.transform, "FrontLeft", -1, 2);
+		pt.colliders.rearRightColl = WheelColl(tractor.transform, "RearRight", 1, -2);
+		pt.colliders.rearLeftColl = WheelColl(tractor.transform, "RearLeft", -1, -2);
 		pt.wheels.frontRightWheel_steer = pt.colliders.frontRightColl.transform;
 		pt.wheels.frontLeftWheel_steer = pt.colliders.frontLeftColl.transform;
 		pt.wheels.frontRightWheel_rot = Obj("FrontRightRot", pt.wheels.frontRightWheel_steer, 1, 0.5f, 2).transform;
@@ -137,10 +137,10 @@ public static partial class Scenes
 		ChassisScript cs = chassis.AddComponent<ChassisScript>();
 		DriveVehicle dv = chassis.AddComponent<DriveVehicle>();
 		chassis.AddComponent<AI_Vehicle>().TrackPoint = Obj("TrackPoint", chassis.transform, 0, 0, 3).transform;
-		dv.colliders.frontRightColl = PortWheel(chassis.transform, "FrontRight", 1, 4);
-		dv.colliders.frontLeftColl = PortWheel(chassis.transform, "FrontLeft", -1, 4);
-		dv.colliders.rearRightColl = PortWheel(chassis.transform, "RearRight", 1, -4);
-		dv.colliders.rearLeftColl = PortWheel(chassis.transform, "RearLeft", -1, -4);
+		dv.colliders.frontRightColl = WheelColl(chassis.transform, "FrontRight", 1, 4);
+		dv.colliders.frontLeftColl = WheelColl(chassis.transform, "FrontLeft", -1, 4);
+		dv.colliders.rearRightColl = WheelColl(chassis.transform, "RearRight", 1, -4);
+		dv.colliders.rearLeftColl = WheelColl(chassis.transform, "RearLeft", -1, -4);
 		dv.wheels.frontRightWheel_steer = dv.colliders.frontRightColl.transform;
 		dv.wheels.frontLeftWheel_steer = dv.colliders.frontLeftColl.transform;
 		dv.wheels.frontRightWheel_rot = Obj("FrontRightRot", dv.wheels.frontRightWheel_steer, 1, 0.5f, 4).transform;
@@ -156,8 +156,8 @@ public static partial class Scenes
 		GameObject trailer = Obj("Trailer", templates, 0, 0, 0);
 		trailer.AddComponent<Rigidbody>();
 		TrailerScript ts = trailer.AddComponent<TrailerScript>();
-		ts.leftWheelColl = PortWheel(trailer.transform, "Left", -1, -4);
-		ts.rightWheelColl = PortWheel(trailer.transform, "Right", 1, -4);
+		ts.leftWheelColl = WheelColl(trailer.transform, "Left", -1, -4);
+		ts.rightWheelColl = WheelColl(trailer.transform, "Right", 1, -4);
 		ts.frontWheels = ts.leftWheelColl.transform;
 		ts.rearWheels = ts.rightWheelColl.transform;
 
@@ -181,17 +181,17 @@ public static partial class Scenes
 		menu.KeyboardLayout = Blank("KeyboardLayout");
 		menu.JoystickLayout = Blank("JoystickLayout");
 		menu.minimap = true;
-		menu.StartCam = PortCam("StartCam", null, 300, 150, 300).transform;
+		menu.StartCam = Cam("StartCam", null, 300, 150, 300, 0, 0).transform;
 
 		// Cameras: the free global camera, switched by GlobalCameraControl; the minimap and its border.
 		GameObject cameraControl = new GameObject("GlobalCameraControl");
 		GlobalCameraControl gcc = cameraControl.AddComponent<GlobalCameraControl>();
 		gcc.CurrentDrivable = -1;
-		gcc.GlobalCamera = PortCam("GlobalCamera", cameraControl.transform, 300, 120, 300);
+		gcc.GlobalCamera = Cam("GlobalCamera", cameraControl.transform, 300, 120, 300, 0, 0);
 		gcc.GlobalCamera.transform.rotation = Quaternion.Euler(45, 0, 0);
 		gcc.GlobalCamera.AddComponent<MainCameraMovement>();
 		sim.globCamControlGO = cameraControl;
-		GameObject miniMap = PortCam("MiniMap", null, 350, 400, 550);
+		GameObject miniMap = Cam("MiniMap", null, 350, 400, 550, 0, 0);
 		miniMap.transform.rotation = Quaternion.Euler(90, 0, 0);
 		miniMap.AddComponent<MiniMap>().MiniMapCam = miniMap.GetComponent<Camera>();
 		miniMap.AddComponent<Border>().tex = Blank("Border");
@@ -203,9 +203,9 @@ public static partial class Scenes
 		net.AddComponent<NetworkScript>();
 		net.AddComponent<CustomSplineController>();
 		NetworkNodeScript[] w = PortAisle(net.transform, "West", 188), e = PortAisle(net.transform, "East", 275);
-		PortPath(PortNode(net.transform, "QuayExit", 150, 760, true), w[4], w[3], w[2], w[1], w[0], PortNode(net.transform, "CraneApproach", 150, 400, true));
+		PortPath(Node(net.transform, "QuayExit", 150, 760, true), w[4], w[3], w[2], w[1], w[0], Node(net.transform, "CraneApproach", 150, 400, true));
 		PortPath(w[4], e[4], e[3], e[2], e[1], e[0], w[0]);
-		PortPath(e[0], PortNode(net.transform, "TruckCorner", 580, 400, true), PortNode(net.transform, "TruckLane", 580, 614.5f, true));
+		PortPath(e[0], Node(net.transform, "TruckCorner", 580, 400, true), Node(net.transform, "TruckLane", 580, 614.5f, true));
 
 		// The crane lane: P1..P5 lead to the cranes' drop points at x 121 (less the lane offset),
 		// P6 leaves the quay.
@@ -217,8 +217,8 @@ public static partial class Scenes
 		GameObject truckNet = new GameObject("TruckNetwork");
 		truckNet.AddComponent<NetworkScript>();
 		truckNet.AddComponent<CustomSplineController>();
-		NetworkNodeScript t0 = PortNode(truckNet.transform, "TruckEntry", 360, 380, true), t1 = PortNode(truckNet.transform, "TruckWait", 425, 380, true);
-		NetworkNodeScript t2 = PortNode(truckNet.transform, "TruckPark", 480, 380, true), t3 = PortNode(truckNet.transform, "TruckExit", 655, 430, false);
+		NetworkNodeScript t0 = Node(truckNet.transform, "TruckEntry", 360, 380, true), t1 = Node(truckNet.transform, "TruckWait", 425, 380, true);
+		NetworkNodeScript t2 = Node(truckNet.transform, "TruckPark", 480, 380, true), t3 = Node(truckNet.transform, "TruckExit", 655, 430, false);
 		t0.Adjacent = new GameObject[] { t1.gameObject };
 		t1.Adjacent = new GameObject[] { t2.gameObject };
 		t2.Adjacent = new GameObject[] { t3.gameObject };
@@ -238,13 +238,13 @@ public static partial class Scenes
 		Box(rtai.SafetyBubble, new Vector3(4, 4, 6), true);
 		rt.theTrailer = trailer;
 		rt.trailerOffset = -9;
-		rt.Cam_Main = PortCam("Cam_Main", truck.transform, 352, 37, 380);
-		rt.Cam_Rear = PortCam("Cam_Rear", truck.transform, 355, 35, 380);
-		rt.Cam_TopDown = PortCam("Cam_TopDown", truck.transform, 360, 60, 380);
-		rt.colliders.frontRightColl = PortWheel(truck.transform, "FrontRight", 362, 379);
-		rt.colliders.frontLeftColl = PortWheel(truck.transform, "FrontLeft", 362, 381);
-		rt.colliders.rearRightColl = PortWheel(truck.transform, "RearRight", 358, 379);
-		rt.colliders.rearLeftColl = PortWheel(truck.transform, "RearLeft", 358, 381);
+		rt.Cam_Main = Cam("Cam_Main", truck.transform, 352, 37, 380, 0, 0);
+		rt.Cam_Rear = Cam("Cam_Rear", truck.transform, 355, 35, 380, 0, 0);
+		rt.Cam_TopDown = Cam("Cam_TopDown", truck.transform, 360, 60, 380, 0, 0);
+		rt.colliders.frontRightColl = WheelColl(truck.transform, "FrontRight", 362, 379);
+		rt.colliders.frontLeftColl = WheelColl(truck.transform, "FrontLeft", 362, 381);
+		rt.colliders.rearRightColl = WheelColl(truck.transform, "RearRight", 358, 379);
+		rt.colliders.rearLeftColl = WheelColl(truck.transform, "RearLeft", 358, 381);
 		rt.wheels.frontRightWheel_steer = rt.colliders.frontRightColl.transform;
 		rt.wheels.frontLeftWheel_steer = rt.colliders.frontLeftColl.transform;
 		rt.wheels.frontRightWheel_rot = Obj("FrontRightRot", rt.wheels.frontRightWheel_steer, 362, 32.5f, 379).transform;
@@ -253,19 +253,6 @@ public static partial class Scenes
 	}
 
 	// ---- small parts of the port scene ----
-	static GameObject PortCam(string name, Transform parent, float x, float y, float z)
-	{
-		GameObject cam = Obj(name, parent, x, y, z);
-		cam.AddComponent<Camera>();
-		return cam;
-	}
-
-	/// <summary>A wheel at (x, 0.5, z) from the parent's position.</summary>
-	static WheelCollider PortWheel(Transform parent, string name, float x, float z)
-	{
-		return Obj(name, parent, x, parent.position.y + 0.5f, z).AddComponent<WheelCollider>();
-	}
-
 	/// <summary>A clamp trigger at a corner of the container top, just below the implement.</summary>
 	static Collider PortClamp(string name, Transform implement, float x, float z)
 	{
@@ -274,19 +261,12 @@ public static partial class Scenes
 		return Box(clamp, new Vector3(0.4f, 0.6f, 0.4f), true);
 	}
 
-	static NetworkNodeScript PortNode(Transform network, string name, float x, float z, bool entry)
-	{
-		NetworkNodeScript node = Obj(name, network, x, 32, z).AddComponent<NetworkNodeScript>();
-		node.isEntry = entry;
-		return node;
-	}
-
 	/// <summary>Five nodes along x at z 400, 500, 600, 700, 760.</summary>
 	static NetworkNodeScript[] PortAisle(Transform network, string name, float x)
 	{
 		float[] z = { 400, 500, 600, 700, 760 };
 		NetworkNodeScript[] nodes = new NetworkNodeScript[5];
-		for (int i = 0; i < 5; i++) nodes[i] = PortNode(network, name + z[i], x, z[i], true);
+		for (int i = 0; i < 5; i++) nodes[i] = Node(network, name + z[i], x, z[i], true);
 		return nodes;
 	}
 

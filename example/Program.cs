@@ -12,11 +12,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		if (args.Length == 0) return Fail("usage: SCENE [STEP ...]");
-		Scenes.Register();
-		int level = Host.LevelIndex(args[0]);
-		if (level < 0) return Fail("unknown scene: " + args[0]);
-		Host.Reset();
-		Host.LoadLevel(level);
+		if (!Scenes.Load(args[0])) return Fail("unknown scene: " + args[0]);
 		for (int i = 1; i < args.Length && !Host.QuitRequested; i++)
 		{
 			string error = Step(args[i]);

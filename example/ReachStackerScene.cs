@@ -15,7 +15,7 @@ public static partial class Scenes
 		menu.myFile = Data("Instructions.txt");
 		menu.KeyboardLayout = Blank("KeyboardLayout");
 		menu.JoystickLayout = Blank("JoystickLayout");
-		menu.StartCam = RsCamera("StartCam", null, 470, 120, 200, 40, 0).transform;
+		menu.StartCam = Cam("StartCam", null, 470, 120, 200, 40, 0).transform;
 		CreateStaticContainers yard = game.AddComponent<CreateStaticContainers>();
 		yard.contTemplate = new Transform[5];
 		for (int i = 0; i < 5; i++) yard.contTemplate[i] = Obj("Container" + (i + 1), templates, 0, 0, 0).transform;
@@ -29,8 +29,8 @@ public static partial class Scenes
 		GameObject trailer = Obj("Trailer", templates, 0, 0, 0);
 		trailer.AddComponent<Rigidbody>();
 		TrailerScript trailerScript = trailer.AddComponent<TrailerScript>();
-		trailerScript.leftWheelColl = RsWheel("LeftColl", trailer.transform, -1.2f, -4);
-		trailerScript.rightWheelColl = RsWheel("RightColl", trailer.transform, 1.2f, -4);
+		trailerScript.leftWheelColl = WheelColl(trailer.transform, "LeftColl", -1.2f, -4);
+		trailerScript.rightWheelColl = WheelColl(trailer.transform, "RightColl", 1.2f, -4);
 		trailerScript.frontWheels = Obj("FrontWheels", trailer.transform, 0, 0.5f, -3).transform;
 		trailerScript.rearWheels = Obj("RearWheels", trailer.transform, 0, 0.5f, -5).transform;
 		GameObject truck = Obj("RoadTruck", templates, 0, 0, 0);
@@ -38,16 +38,16 @@ public static partial class Scenes
 		truck.AddComponent<GlobalInterface>();
 		DriveRoadTruck truckDrive = truck.AddComponent<DriveRoadTruck>();
 		AIRoadTruck ai = truck.AddComponent<AIRoadTruck>();
-		truckDrive.colliders.frontRightColl = RsWheel("FrontRightColl", truck.transform, 1.2f, 2);
-		truckDrive.colliders.frontLeftColl = RsWheel("FrontLeftColl", truck.transform, -1.2f, 2);
-		truckDrive.colliders.rearRightColl = RsWheel("RearRightColl", truck.transform, 1.2f, -2);
-		truckDrive.colliders.rearLeftColl = RsWheel("RearLeftColl", truck.transform, -1.2f, -2);
+		truckDrive.colliders.frontRightColl = WheelColl(truck.transform, "FrontRightColl", 1.2f, 2);
+		truckDrive.colliders.frontLeftColl = WheelColl(truck.transform, "FrontLeftColl", -1.2f, 2);
+		truckDrive.colliders.rearRightColl = WheelColl(truck.transform, "RearRightColl", 1.2f, -2);
+		truckDrive.colliders.rearLeftColl = WheelColl(truck.transform, "RearLeftColl", -1.2f, -2);
 		truckDrive.wheels.frontRightWheel_steer = Obj("FrontRightSteer", truck.transform, 1.2f, 0.5f, 2).transform;
 		truckDrive.wheels.frontRightWheel_rot = Obj("FrontRightWheel", truckDrive.wheels.frontRightWheel_steer, 1.2f, 0.5f, 2).transform;
 		truckDrive.wheels.frontLeftWheel_steer = Obj("FrontLeftSteer", truck.transform, -1.2f, 0.5f, 2).transform;
 		truckDrive.wheels.frontLeftWheel_rot = Obj("FrontLeftWheel", truckDrive.wheels.frontLeftWheel_steer, -1.2f, 0.5f, 2).transform;
 		truckDrive.wheels.rear = Obj("RearWheels", truck.transform, 0, 0.5f, -2).transform;
-		truckDrive.Cam_Main = RsCamera("Cam_Main", truck.transform, 0, 5, -12, 10, 0);
+		truckDrive.Cam_Main = Cam("Cam_Main", truck.transform, 0, 5, -12, 10, 0);
 		truckDrive.theTrailer = trailer;
 		truckDrive.trailerOffset = -9;
 		ai.TrackPoint = Obj("TrackPoint", truck.transform, 0, 0, 0).transform;
@@ -60,11 +60,11 @@ public static partial class Scenes
 		GameObject network = new GameObject("TruckNetwork");
 		network.AddComponent<NetworkScript>();
 		network.AddComponent<CustomSplineController>();
-		GameObject wait = RsNode(network.transform, "WaitNode", 425, 380, true), park = RsNode(network.transform, "ParkNode", 480, 380, true);
-		GameObject exit = RsNode(network.transform, "ExitNode", 655, 430, false);
-		wait.GetComponent<NetworkNodeScript>().Adjacent = new GameObject[] { park };
-		park.GetComponent<NetworkNodeScript>().Adjacent = new GameObject[] { exit };
-		exit.GetComponent<NetworkNodeScript>().Adjacent = new GameObject[] { null };
+		NetworkNodeScript wait = Node(network.transform, "WaitNode", 425, 380, true), park = Node(network.transform, "ParkNode", 480, 380, true);
+		NetworkNodeScript exit = Node(network.transform, "ExitNode", 655, 430, false);
+		wait.Adjacent = new GameObject[] { park.gameObject };
+		park.Adjacent = new GameObject[] { exit.gameObject };
+		exit.Adjacent = new GameObject[] { null };
 		Box(Obj("Destroyer", null, 655, 32, 430), new Vector3(10, 8, 10), true).gameObject.AddComponent<Destroyer>();
 
 		// block 10: one container a row, rows 4 to 9, in column 7 where PickContainer looks
@@ -80,7 +80,7 @@ public static partial class Scenes
 
 		coordinator.ReachStacker = rs;
 		coordinator.RoadTruckTemplate = new Transform[] { truck.transform };
-		GameObject miniCam = RsCamera("MiniCam", null, 470, 250, 310, 90, 0);
+		GameObject miniCam = Cam("MiniCam", null, 470, 250, 310, 90, 0);
 		coordinator.Cameras = new Transform[] { drive.Cam_Main.transform, drive.Cam_Implement.transform, miniCam.transform };
 		foreach (Transform cam in coordinator.Cameras) cam.gameObject.AddComponent<SepiaToneEffect>();
 		coordinator.reachCamera = drive.Cam_Main.GetComponent<Camera>();
@@ -105,10 +105,10 @@ public static partial class Scenes
 		rs.AddComponent<GlobalInterface>();
 		DriveReachStacker drive = rs.AddComponent<DriveReachStacker>();
 		rs.AddComponent<ReachStackerManual>();
-		drive.colliders.frontRightColl = RsWheel("FrontRightColl", rs.transform, 1.2f, 2);
-		drive.colliders.frontLeftColl = RsWheel("FrontLeftColl", rs.transform, -1.2f, 2);
-		drive.colliders.rearRightColl = RsWheel("RearRightColl", rs.transform, 1.2f, -2);
-		drive.colliders.rearLeftColl = RsWheel("RearLeftColl", rs.transform, -1.2f, -2);
+		drive.colliders.frontRightColl = WheelColl(rs.transform, "FrontRightColl", 1.2f, 2);
+		drive.colliders.frontLeftColl = WheelColl(rs.transform, "FrontLeftColl", -1.2f, 2);
+		drive.colliders.rearRightColl = WheelColl(rs.transform, "RearRightColl", 1.2f, -2);
+		drive.colliders.rearLeftColl = WheelColl(rs.transform, "RearLeftColl", -1.2f, -2);
 		drive.wheels.frontRightWheel = Obj("FrontRightWheel", rs.transform, 1.2f, 0.5f, 2).transform;
 		drive.wheels.frontLeftWheel = Obj("FrontLeftWheel", rs.transform, -1.2f, 0.5f, 2).transform;
 		drive.wheels.rearRightWheel_steer = Obj("RearRightSteer", rs.transform, 1.2f, 0.5f, -2).transform;
@@ -128,20 +128,9 @@ public static partial class Scenes
 		drive.BackRightClamp = RsClamp("BackRightClamp", drive.boomRightExtension, 5.4f, 4.33f);
 		drive.aclip_Lock = Sound("Lock");
 		drive.aclip_NoLock = Sound("NoLock");
-		drive.Cam_Main = RsCamera("Cam_Main", rs.transform, 0, 6, -10, 10, 0);
-		drive.Cam_Implement = RsCamera("Cam_Implement", rs.transform, 0, 4, 5, 20, 0);
+		drive.Cam_Main = Cam("Cam_Main", rs.transform, 0, 6, -10, 10, 0);
+		drive.Cam_Implement = Cam("Cam_Implement", rs.transform, 0, 4, 5, 20, 0);
 		return rs;
-	}
-
-	static WheelCollider RsWheel(string name, Transform parent, float x, float z) { return Obj(name, parent, x, 0.5f, z).AddComponent<WheelCollider>(); }
-
-	/// <summary>A camera at x, y, z, pitched and turned.</summary>
-	static GameObject RsCamera(string name, Transform parent, float x, float y, float z, float pitch, float yaw)
-	{
-		GameObject cam = Obj(name, parent, x, y, z);
-		cam.transform.rotation = Quaternion.Euler(pitch, yaw, 0);
-		cam.AddComponent<Camera>();
-		return cam;
 	}
 
 	/// <summary>A spreader clamp: a small trigger 1 below the implement, at x (across) and z (ahead).</summary>
@@ -150,12 +139,5 @@ public static partial class Scenes
 		GameObject clamp = Obj(name, side, x, 2.45f, z);
 		clamp.AddComponent<ImplementClamp>();
 		return Box(clamp, new Vector3(0.4f, 0.4f, 0.4f), true);
-	}
-
-	static GameObject RsNode(Transform network, string name, float x, float z, bool entry)
-	{
-		GameObject node = Obj(name, network, x, 32, z);
-		node.AddComponent<NetworkNodeScript>().isEntry = entry;
-		return node;
 	}
 }

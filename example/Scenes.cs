@@ -18,6 +18,18 @@ public static partial class Scenes
 		Host.RegisterLevel("ship", Ship);
 	}
 
+	/// <summary>Starts afresh on a scene (its name or level number), as the example does; false if
+	/// there is no such scene.</summary>
+	public static bool Load(string scene)
+	{
+		Register();
+		int level = Host.LevelIndex(scene);
+		if (level < 0) return false;
+		Host.Reset();
+		Host.LoadLevel(level);
+		return true;
+	}
+
 	// ---- placeholders and small parts ----
 	public static Texture2D Blank(string name) { Texture2D t = new Texture2D(1, 1); t.name = name; return t; }
 	public static AudioClip Sound(string name) { AudioClip c = new AudioClip(); c.name = name; return c; }
@@ -38,6 +50,29 @@ public static partial class Scenes
 		box.size = size;
 		box.isTrigger = trigger;
 		return box;
+	}
+
+	/// <summary>A camera at x, y, z, pitched and turned.</summary>
+	public static GameObject Cam(string name, Transform parent, float x, float y, float z, float pitch, float yaw)
+	{
+		GameObject cam = Obj(name, parent, x, y, z);
+		cam.transform.rotation = Quaternion.Euler(pitch, yaw, 0);
+		cam.AddComponent<Camera>();
+		return cam;
+	}
+
+	/// <summary>A wheel collider at (x, 0.5, z) from the parent's position.</summary>
+	public static WheelCollider WheelColl(Transform parent, string name, float x, float z)
+	{
+		return Obj(name, parent, x, parent.position.y + 0.5f, z).AddComponent<WheelCollider>();
+	}
+
+	/// <summary>A network node on the ground (y 32).</summary>
+	public static NetworkNodeScript Node(Transform network, string name, float x, float z, bool entry)
+	{
+		NetworkNodeScript node = Obj(name, network, x, 32, z).AddComponent<NetworkNodeScript>();
+		node.isEntry = entry;
+		return node;
 	}
 
 	/// <summary>The inactive root that holds a scene's templates, so they never run.</summary>

@@ -20,8 +20,7 @@ public static partial class Scenes
 		fill.go = Obj("Cargo", ship.transform, 20, 32, -700);
 		fill.numContainers = 60;
 
-		GameObject cam = Obj("Main Camera", null, 60, 60, 300);
-		cam.AddComponent<Camera>();
+		GameObject cam = Cam("Main Camera", null, 60, 60, 300, 0, 0);
 		cam.AddComponent<SmoothLookAt>();
 		cam.AddComponent<PortCamControl>().target = ship.transform;
 

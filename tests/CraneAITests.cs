@@ -15,9 +15,7 @@ public class CraneAITests
 	[Fact]
 	public void LoadCycleSetsAGroundContainerOnTheEmptiestStackOfItsRow()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("port"));
+		Scenes.Load("port");
 		Host.RunFrames(5);
 		GameObject craneA = GameObject.Find("CraneA");
 		AI_Crane ai = craneA.GetComponent<AI_Crane>();
@@ -65,9 +63,7 @@ public class CraneAITests
 	[Fact]
 	public void CraneIsClearOnlyInItsAIsClearStatesAndAlwaysWithoutAI()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("port"));
+		Scenes.Load("port");
 		Host.RunFrames(2);
 		// The first straddle asks CraneB, the next crane up the lane, still unfolding.
 		StraddleAI straddle = GameObject.Find("Straddle(Clone)").GetComponent<StraddleAI>();

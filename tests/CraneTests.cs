@@ -8,9 +8,7 @@ public class CraneGameTests
 	[Fact]
 	public void StraddlesBringTrackedContainersAndTheShipTargetsScoreUntilTheGameEnds()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("crane"));
+		Scenes.Load("crane");
 		Host.RunFrames(5);
 		CraneArcadeCoordinator game = (CraneArcadeCoordinator)Object.FindObjectOfType(typeof(CraneArcadeCoordinator));
 		Assert.True(game.Cameras[1].GetComponent<SepiaToneEffect>().enabled);
@@ -44,9 +42,7 @@ public class CraneByHandTests
 	[Fact]
 	public void KeysMoveTheCraneAndPickupLocksOnlyAContainerUnderAllFourClamps()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("crane"));
+		Scenes.Load("crane");
 		Host.RunFrames(5);
 		GUI.Click("Play");
 		Host.RunFrames(2);

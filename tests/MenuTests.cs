@@ -4,13 +4,6 @@ using Xunit;
 /// <summary>Jobs 1-3: the intro slideshow, the main menu and the pause menus, run from their scenes.</summary>
 public class MenuTests
 {
-	static void Load(string scene)
-	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex(scene));
-	}
-
 	/// <summary>Runs example steps, as the command line does.</summary>
 	static void Run(params string[] steps) { foreach (string step in steps) Assert.Null(Program.Step(step)); }
 	static bool Shows(string text) { foreach (GUIElement e in GUI.Drawn) if (e.text == text) return true; return false; }
@@ -18,7 +11,7 @@ public class MenuTests
 	[Fact]
 	public void IntroShowsEachTextureForTwoSecondsThenLoadsTheMenu()
 	{
-		Load("intro");
+		Scenes.Load("intro");
 		Renderer screen = GameObject.Find("Intro").renderer;
 		Host.RunFrames(1);
 		Assert.Equal("Intro1", screen.material.mainTexture.name);
@@ -33,7 +26,7 @@ public class MenuTests
 	[Fact]
 	public void IntroWithoutTexturesLoadsTheMenuAtOnce()
 	{
-		Load("intro");
+		Scenes.Load("intro");
 		GameObject.Find("Intro").GetComponent<Intro>().tlist = new Texture2D[0];
 		Host.RunFrames(2);
 		Assert.Equal(1, Application.loadedLevel);
@@ -44,7 +37,7 @@ public class MenuTests
 	[InlineData("CraneIcon", 3)]
 	public void MainMenuIconsLoadTheirGames(string icon, int level)
 	{
-		Load("menu");
+		Scenes.Load("menu");
 		Host.RunFrames(1);
 		GUI.Click(icon);
 		Host.RunFrames(1);
@@ -54,7 +47,7 @@ public class MenuTests
 	[Fact]
 	public void PauseMenuStartsFrozenAndEscapeMenuHelpAndContinueMoveBetweenItsPages()
 	{
-		Load("reachstacker");
+		Scenes.Load("reachstacker");
 		Run("2");
 		Assert.Equal(0, Time.timeScale);
 		Assert.Contains(GUI.Drawn, e => e.kind == "TextArea" && e.text.StartsWith("PORT SIMULATOR"));
@@ -85,7 +78,7 @@ public class MenuTests
 	[Fact]
 	public void PauseMenuOptionsStepThroughTheResolutionsWithinTheListAndApplyThem()
 	{
-		Load("crane");
+		Scenes.Load("crane");
 		Run("2", "click=Options", "2");
 		Assert.True(Shows("Volume") && Shows("1024X768") && Shows("FullScreen [ ]"));
 		Run("click=<", "1", "click=<", "1", "click=<", "2");
@@ -100,7 +93,7 @@ public class MenuTests
 	[Fact]
 	public void PauseMenu2ShowsTheFinalScoreWhenTheGameIsOverWithPlayAgainAndQuit()
 	{
-		Load("port");
+		Scenes.Load("port");
 		PauseMenu2 menu = GameObject.Find("Master").GetComponent<PauseMenu2>();
 		Run("2", "click=Play", "2");
 		Assert.Equal(1, Time.timeScale);

@@ -7,9 +7,7 @@ public class PortCameraTests
 {
 	static void Port()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("port"));
+		Scenes.Load("port");
 		Host.RunFrames(1);
 	}
 

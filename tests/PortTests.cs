@@ -10,13 +10,6 @@ using Xunit;
 /// the port scene (level 4) as the example runs it.</summary>
 public class PortTests
 {
-	static void LoadPort()
-	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("port"));
-	}
-
 	static T Find<T>() where T : Component { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
 
 	static GlobalInterface Gi(Transform t) { return t.GetComponent<GlobalInterface>(); }
@@ -29,7 +22,7 @@ public class PortTests
 	[Fact]
 	public void ShippedConfigPlacesYardShipCranesAndVehicles()
 	{
-		LoadPort();
+		Scenes.Load("port");
 		Host.RunFrames(1);
 		Globals g = Find<Globals>();
 
@@ -92,7 +85,7 @@ public class PortTests
 	[Fact]
 	public void MalformedSectionIsLoggedAndListedContainerTypesAreUsed()
 	{
-		LoadPort();
+		Scenes.Load("port");
 		Find<SimInit>().myFile = new TextAsset("ReachStacker RS1\nHeading\nEnd\n\nShip Ship1\nPosition 74 25 560\nContainerSpec 3 1 ... 4 1 ... 2 3 4\nEnd\n\nContainers Yard\nBlock 1\nRow 4 ... 6\nCol 1 ... 4\nType 3 4\nEnd\n");
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
@@ -112,7 +105,7 @@ public class PortTests
 	[Fact]
 	public void VehicleSelectionHandsCameraAndControlAround()
 	{
-		LoadPort();
+		Scenes.Load("port");
 		Host.RunFrames(2);
 		GUI.Click("Play");
 		Host.RunFrames(2);
@@ -156,7 +149,7 @@ public class PortTests
 	[Fact]
 	public void TruckArrivalsArePrintedOneAfterEachWait()
 	{
-		LoadPort();
+		Scenes.Load("port");
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);

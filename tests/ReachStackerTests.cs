@@ -9,8 +9,7 @@ static class ReachStackerScene
 	/// <summary>Loads the reachstacker scene and clicks Play, as the example does.</summary>
 	public static ReachStackerArcadeCoordinator Play()
 	{
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("reachstacker"));
+		Scenes.Load("reachstacker");
 		GUI.Click("Play");
 		Host.RunFrames(2);
 		return (ReachStackerArcadeCoordinator)Object.FindObjectOfType(typeof(ReachStackerArcadeCoordinator));
@@ -56,7 +55,6 @@ public class ReachStackerGameTests
 	[Fact]
 	public void LiftAndDeliveryScoreSendTheTruckOffAndLeavingTheYardEndsTheGame()
 	{
-		Host.Reset();
 		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
 		GameObject target = game.TargetContainer;
 		Assert.StartsWith("Block10Row", target.name);
@@ -89,7 +87,6 @@ public class ReachStackerDrivingTests
 	[Fact]
 	public void ControlsReachTheWheelsAndBoomAndTheClampsLockOneContainer()
 	{
-		Host.Reset();
 		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
 		DriveReachStacker drive = game.ReachStacker.GetComponent<DriveReachStacker>();
 		GameObject container = GameObject.Find("Block10Row6");
@@ -138,7 +135,6 @@ public class RoadTruckTests
 	[Fact]
 	public void ReverseToggleReversesAHandDrivenTruck()
 	{
-		Host.Reset();
 		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
 		DriveRoadTruck truck = game.myRoadTruck.GetComponent<DriveRoadTruck>();
 		truck.GetComponent<GlobalInterface>().isControlled = true;
@@ -153,7 +149,6 @@ public class RoadTruckTests
 	[Fact]
 	public void TruckParksWaitsForOkToGoStopsForAVehicleAndLeavesByTheExit()
 	{
-		Host.Reset();
 		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
 		AIRoadTruck truck = game.myRoadTruck.GetComponent<AIRoadTruck>();
 		GlobalInterface gi = truck.GetComponent<GlobalInterface>();

@@ -11,9 +11,7 @@ static class ShipScene
 	/// <summary>Loads level 5 and clicks Start on the prompt: the ship then drives to the ring.</summary>
 	public static ShipAutoDrive Begin()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("ship"));
+		Scenes.Load("ship");
 		Host.RunFrames(1);
 		GUI.Click("Start");
 		Host.RunFrames(1);

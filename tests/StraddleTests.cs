@@ -11,9 +11,7 @@ public class StraddleTests
 	/// short; any seed works) and presses Play.</summary>
 	static GlobalCameraControl PlayPort(int frames)
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("port"));
+		Scenes.Load("port");
 		UnityEngine.Random.seed = 4;
 		Host.RunFrames(5);
 		GUI.Click("Play");

@@ -9,9 +9,7 @@ public class VehicleTests
 {
 	static void Port()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("port"));
+		Scenes.Load("port");
 		Host.RunFrames(2);
 	}
 

@@ -8,9 +8,7 @@ public class YardGenTests
 	[Fact]
 	public void EachBlockGetsItsLiveCountInWalkOrderUnderLiveGo()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("crane"));
+		Scenes.Load("crane");
 		Host.RunFrames(1);
 		GenContainersForYard yard = (GenContainersForYard)Object.FindObjectOfType(typeof(GenContainersForYard));
 		List<Vector3> expected = new List<Vector3>(), made = new List<Vector3>();

@@ -10,9 +10,7 @@ public class YardTests
 	[Fact]
 	public void StaticContainersStandOnTheYardInEverySlotOfBlocksFiveToNine()
 	{
-		Host.Reset();
-		Scenes.Register();
-		Host.LoadLevel(Host.LevelIndex("reachstacker"));
+		Scenes.Load("reachstacker");
 		Host.RunFrames(1);
 		GameObject yard = GameObject.Find("StaticContainers");
 		Globals globals = (Globals)Object.FindObjectOfType(typeof(Globals));
