@@ -807,9 +807,6 @@ public class AI_Crane : MonoBehaviour {
             total += counts[column - 1];
         }
         for (int next = 0; next < theJob.numCont; next++) {
-            // As with unloading, a row with zero counted containers yields no tasks.
-            if (total == 0)
-                break; // Done
             var task = new CraneTask ();
             task.loading = true;
             task.ship = theJob.ship;

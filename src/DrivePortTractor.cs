@@ -160,14 +160,13 @@ public class DrivePortTractor : MonoBehaviour
     {
         float rev = 0;
         float hitchangle = 0;
-        // Published before the control check, so the last values stay visible when the tractor is
-        // not controlled.
+        if (!isControlled)
+            return;
+        // Published after the control check, so only the driven tractor's values reach the panel.
         Globals.g_Throttle = controls.gas;
         Globals.g_Brake = controls.brake;
         Globals.g_Steer = controls.steer;
         Globals.g_Direction = controls.direction;
-        if (!isControlled)
-            return;
         if (controls.brake < 0)
             controls.brake = 0;
         if (useJoystick)

@@ -481,6 +481,7 @@ public class ShipAutoDrive : MonoBehaviour {
 				// the yaw against them on every frame.
 				initxErr = 71 - transform.position.x;
 				initYaw = transform.eulerAngles.y;
+				if (initYaw > 180) initYaw -= 360;
 				rigidbody.isKinematic = false;
 				state = ShipDriveState.RotateToDock3;
 				

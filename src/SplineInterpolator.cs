@@ -6,23 +6,16 @@ public delegate void OnEndCallback ();
 
 /// <summary>
 /// Hermite spline through timed nodes, with Catmull-Rom tangents. ONCE clamps times to the first
-/// and last node; LOOP wraps them. Once started, Update moves the transform along the spline.
+/// and last node; LOOP wraps them.
 /// </summary>
 public class SplineInterpolator : MonoBehaviour
 {
 	private List<SplineNode> mNodes = new List<SplineNode> ();
-	private OnEndCallback mOnEnd = null;
-	private bool mRotations = false;
 	private eWrapMode mWrap = eWrapMode.ONCE;
-	private float mTime = 0;
-	private bool mStarted = false;
 
 	public void Reset ()
 	{
 		mNodes.Clear ();
-		mOnEnd = null;
-		mStarted = false;
-		mTime = 0;
 	}
 
 	public void AddPoint (Vector3 pos, Quaternion quat, float timeInSeconds, Vector2 easeInOut)
@@ -32,11 +25,7 @@ public class SplineInterpolator : MonoBehaviour
 
 	public void StartInterpolation (OnEndCallback endCallback, bool rotations, eWrapMode mode)
 	{
-		mOnEnd = endCallback;
-		mRotations = rotations;
 		mWrap = mode;
-		mTime = mNodes.Count > 0 ? mNodes [0].Time : 0;
-		mStarted = true;
 	}
 
 	/// <summary>
@@ -95,30 +84,5 @@ public class SplineInterpolator : MonoBehaviour
 		if (segLength <= 0)
 			return 0;
 		return Mathf.Clamp ((timeParam - mNodes [idx].Time) / segLength, 0, 1);
-	}
-
-	public void Update ()
-	{
-		if (!mStarted || mNodes.Count < 2)
-			return;
-
-		mTime += Time.deltaTime;
-		float last = mNodes [mNodes.Count - 1].Time;
-		bool finished = mWrap == eWrapMode.ONCE && mTime >= last;
-		if (finished)
-			mTime = last;
-
-		transform.position = GetHermiteAtTime (mTime);
-		if (mRotations) {
-			int i;
-			float t = GetSegment (mTime, out i);
-			transform.rotation = Quaternion.Slerp (mNodes [i].Rot, mNodes [i + 1].Rot, t);
-		}
-
-		if (finished) {
-			mStarted = false;
-			if (mOnEnd != null)
-				mOnEnd ();
-		}
 	}
 }

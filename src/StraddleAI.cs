@@ -338,11 +338,11 @@ public class StraddleAI : MonoBehaviour {
 			break;
 				
 		case StraddleOpStates.MoveToCrane:
+			GetComponent<GlobalInterface>().ObjectText = "MoveToCrane";
 			if(MoveToCrane() == true) {
 				OpState = StraddleOpStates.Transition;
 				HighState = HighLevelStates.YardPickup;
 			}
-			GetComponent<GlobalInterface>().ObjectText = "MoveToCrane";
 			break;
 			
 		case StraddleOpStates.Idle:

@@ -62,7 +62,7 @@ public class SimInit: MonoBehaviour {
 		ship.initPos.x=ship.initPos.y=ship.initPos.z=0;
 		// A default heading of -0.1 degrees applies when the section has no Heading line.
 		ship.initHdg = 0.1f*-1;
-		
+		ship.contSpecs = new ShipContSpec[0];
 		
 		for(i=0; i<lines.Count; i++) {
 			// The section lines come from a newline split, so they may end in a carriage return;
@@ -505,9 +505,9 @@ public class SimInit: MonoBehaviour {
 						
 						float aaa=UnityEngine.Random.value;
 						// With one type listed, that value is used as a template index. With
-						// several, a listed type is picked at a random position from 0 to count-2.
+						// several, a listed type is picked at a random position.
 						if (cont.types.Length==1) index =cont.types[0];
-						else index = cont.types[(int)(aaa * (cont.types.Length-1))];
+						else index = cont.types[(int)(aaa * cont.types.Length) % cont.types.Length];
 						a = (Transform)Instantiate(contTemplate[index],transPos,myQuaternion);
 										
 						a.parent = cabNull.transform;
@@ -545,7 +545,7 @@ public class SimInit: MonoBehaviour {
 							transPos = obj.transform.TransformPoint(transPos);
 							
 							if (spec.contTypes.Length==1) index=spec.contTypes[0];
-							else index = spec.contTypes[(int)(UnityEngine.Random.value*(spec.contTypes.Length-1))];
+							else index = spec.contTypes[(int)(UnityEngine.Random.value*spec.contTypes.Length) % spec.contTypes.Length];
 							
 							a = (Transform)Instantiate(contTemplate[index],transPos,myQuaternion);
 						}

@@ -80,13 +80,15 @@ public class PortTests
 		}
 	}
 
-	/// <summary>Job 12: a malformed section is only logged, and yard and ship containers are made
-	/// from the listed types, not from positions in the list.</summary>
+	/// <summary>Job 12: a malformed section is only logged, a malformed ship is placed empty, and
+	/// yard and ship containers are made from every listed type; job 9: a crane plans its loads
+	/// onto an empty ship row.</summary>
 	[Fact]
-	public void MalformedSectionIsLoggedAndListedContainerTypesAreUsed()
+	public void MalformedSectionsAreLoggedListedTypesAreUsedAndAnEmptyRowIsLoaded()
 	{
 		Scenes.Load("port");
-		Find<SimInit>().myFile = new TextAsset("ReachStacker RS1\nHeading\nEnd\n\nShip Ship1\nPosition 74 25 560\nContainerSpec 3 1 ... 4 1 ... 2 3 4\nEnd\n\nContainers Yard\nBlock 1\nRow 4 ... 6\nCol 1 ... 4\nType 3 4\nEnd\n");
+		UnityEngine.Random.seed = 1;
+		Find<SimInit>().myFile = new TextAsset("ReachStacker RS1\nHeading\nEnd\n\nShip Ship1\nPosition 74 25 560\nContainerSpec 3 1 ... 4 1 ... 2 3 ... 4\nEnd\n\nShip Bad\nPosition 1 2\nEnd\n\nCrane CraneA\nPosition 610\nEnd\n\nContainers Yard\nBlock 1\nRow 4 ... 6\nCol 1 ... 4\nType 3 4\nEnd\n");
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
@@ -94,10 +96,16 @@ public class PortTests
 		finally { Console.SetOut(console); }
 
 		Assert.Contains("Reach stacker parsing failed for RS1 code=-3", log.ToString());
+		Assert.Contains("Ship parsing failed for Bad code=-2", log.ToString());
 		Assert.NotNull(Find<DriveReachStacker>());
-		List<string> made = Host.Objects.Where(o => o.name.StartsWith("Container") && o.name.EndsWith("(Clone)")).Select(o => o.name).ToList();
+		string[] types = { "Container4(Clone)", "Container5(Clone)" };
+		List<GameObject> made = Host.Objects.Where(o => o.name.StartsWith("Container") && o.name.EndsWith("(Clone)")).ToList();
 		Assert.InRange(made.Count, 12 + 8, 12 * 3 + 8);
-		Assert.All(made, name => Assert.Contains(name, new[] { "Container4(Clone)", "Container5(Clone)" }));
+		Assert.Equal(types, made.Where(o => o.transform.parent != null).Select(o => o.name).Distinct().OrderBy(n => n));
+		Assert.Equal(types, made.Where(o => o.transform.parent == null).Select(o => o.name).Distinct().OrderBy(n => n));
+		// CraneA loads row 1, which the ship leaves empty: ten tasks, on the first ten columns.
+		Host.RunFrames(1);
+		Assert.Equal(Enumerable.Range(1, 10), Find<AI_Crane>().theTasks.Select(t => t.shipStack.col));
 	}
 
 	/// <summary>Job 13: ToggleDriveable cycles through the vehicles and back to the free view; a

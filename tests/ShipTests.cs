@@ -82,12 +82,19 @@ public class ShipBerthingTests
 		ShipScene.Run(2);
 		Assert.Equal(ShipDriveState.RotateToDock2, ship.state);
 		Assert.False(tug1.showRope);
+		// Two degrees left of the berth line when the push starts: it turns the short way back.
+		ship.transform.eulerAngles = new Vector3(0, 358, 0);
 		ShipScene.Sail(tug1);
 		ShipScene.Sail(tug2);
-		ShipScene.Run(1000);
+		for (int f = 0; f < 1000; f++)
+		{
+			ShipScene.Run(1);
+			float yaw = ship.transform.eulerAngles.y;
+			Assert.True(yaw >= 358 || yaw <= 0.05f, "yaw " + yaw);
+		}
 		Assert.Equal(ShipDriveState.RotateToDock5, ship.state);
 		Assert.InRange(ship.transform.position.x, 70.9f, 71.1f);
-		Assert.InRange(ship.transform.eulerAngles.y, 0, 0.05f);
+		Assert.True(ship.transform.eulerAngles.y >= 359.95f || ship.transform.eulerAngles.y <= 0.05f);
 		Assert.Equal(0f, Time.timeScale);
 
 		ShipScene.Run(9000);

@@ -91,6 +91,9 @@ public class StraddleTests
 		Near(new Vector3(114.8f, 32, ai.theCrane.position.z + 4.3f), ai.DropPoint);
 		s.rotation = Quaternion.identity;
 		Follow(s, () => ai.mtcwp < 6, () => GameObject.Find("P" + ai.mtcwp).transform.position + new Vector3(-6.2f, 0, 0));
+		// Past P5 it waits while the crane ahead is busy, and its panel says so.
+		Host.Frame();
+		Assert.Equal("Crane Is Not Clear", s.GetComponent<GlobalInterface>().ObjectText);
 
 		// At the drop point it lowers the container and lets it go, then leaves by P6.
 		s.position = ai.DropPoint;

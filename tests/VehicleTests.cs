@@ -7,9 +7,11 @@ using Xunit;
 /// that stand in for the physics.</summary>
 public class VehicleTests
 {
-	static void Port()
+	static void Port(string extraConfig = "")
 	{
 		Scenes.Load("port");
+		SimInit sim = (SimInit)UnityEngine.Object.FindObjectOfType(typeof(SimInit));
+		sim.myFile = new TextAsset(sim.myFile.text + extraConfig);
 		Host.RunFrames(2);
 	}
 
@@ -23,7 +25,8 @@ public class VehicleTests
 	[Fact]
 	public void TractorAnswersGasSteerHitchReverseBrakeAndCameraOnlyWhileControlled()
 	{
-		Port();
+		// A second tractor, never driven, runs after the first.
+		Port("\nPortTractor PortTractor2\nPosition 300 32 420\nHeading 0\nEnd\n");
 		DrivePortTractor tractor = GameObject.Find("PortTractor(Clone)").GetComponent<DrivePortTractor>();
 		Program.Step("click=Play");
 		Input.SetAxis("Gas", -1);
@@ -45,7 +48,7 @@ public class VehicleTests
 		Assert.Equal(-18f, tractor.colliders.rearLeftColl.motorTorque);
 		Assert.Equal(359.74f, tractor.HitchRotation.localEulerAngles.x, 2);
 		Assert.Equal(new Vector3(0, 11, -33), tractor.Cam_Main.transform.localPosition);
-		// The panel shows the tractor's values, not the AI chassis' (DriveVehicle publishes them only while driven).
+		// The panel shows the driven tractor's values, not the other tractor's or the AI chassis' (each publishes them only while driven).
 		Assert.Equal("- 18.00", After("Throttle: "));
 		Assert.Equal(" 11.25", After("Steer: "));
 		Assert.Contains(GUI.Drawn, e => e.text == "Reverse");
