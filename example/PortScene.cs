@@ -18,7 +18,8 @@ public static partial class Scenes
 			containers[i] = c.transform;
 		}
 
-		// The ship: FillContainer gives the stack positions; the hull is on layer 10.
+		// The ship: FillContainer gives the stack positions; the hull is on layer 10, its deck under
+		// the first level of rows 3 to 6 (y 1.9) and, raised, under rows 1 and 2 (y 9.5).
 		GameObject ship = Obj("Ship", templates, 0, 0, 0);
 		FillContainer fill = ship.AddComponent<FillContainer>();
 		fill.contPreFab1 = containers[0]; fill.contPreFab2 = containers[1]; fill.contPreFab3 = containers[2];
@@ -26,19 +27,25 @@ public static partial class Scenes
 		GameObject hull = Obj("Hull", ship.transform, 0, -4, 14);
 		hull.layer = 10;
 		Box(hull, new Vector3(36, 11.8f, 80), false);
+		GameObject bow = Obj("Bow", ship.transform, 0, 5.7f, 40.1f);
+		bow.layer = 10;
+		Box(bow, new Vector3(36, 7.6f, 26), false);
 
-		// The crane's spreader, made by CraneControl.Start; its colliders are on layer 8.
+		// The crane's spreader, made by CraneControl.Start, hangs 3.45 below the hook's origin as in
+		// the crane scene, so that the hook's hoist range reaches the first level of the hull. The
+		// AI holds the ContainerProxy 2.4 above the bottom of the container that the clamps grip;
+		// the sides stand 2.45 above it (the lock indicators' half-turn). Colliders on layer 8.
 		GameObject spreader = Obj("Spreader", templates, 0, 0, 0);
 		string[] parts = { "ContainerProxy", "Snap1Collider", "Snap2Collider", "Snap3Collider", "Snap4Collider" };
 		for (int i = 0; i < parts.Length; i++)
 		{
-			GameObject part = Obj(parts[i], spreader.transform, i == 0 ? 0 : (i % 2 == 1 ? -1 : 1), 0, i == 0 ? 0 : (i < 3 ? 5.8f : -5.8f));
+			GameObject part = Obj(parts[i], spreader.transform, i == 0 ? 0 : (i % 2 == 1 ? -1 : 1), -3.45f, i == 0 ? 0 : (i < 3 ? 5.8f : -5.8f));
 			part.layer = 8;
 			Box(part, i == 0 ? new Vector3(2.4f, 0.4f, 12) : new Vector3(0.4f, 0.6f, 0.4f), true);
 			if (i > 0) part.AddComponent<ImplementClamp>();
 		}
 		foreach (string side in new string[] { "LeftSide", "RightSide", "Lock", "Lock1", "Lock2", "Lock3" })
-			Obj(side, spreader.transform, 0, 0, side == "LeftSide" ? -2.3f : (side == "RightSide" ? 2.3f : 0));
+			Obj(side, spreader.transform, 0, -3.4f, side == "LeftSide" ? -2.3f : (side == "RightSide" ? 2.3f : 0));
 
 		// The crane: CraneControl before AI_Crane (CraneControl.Start clears isAIControlled, AI_Crane.Start sets it).
 		GameObject crane = Obj("Crane", templates, 0, 0, 0);
@@ -49,11 +56,13 @@ public static partial class Scenes
 		control.anim = crane.AddComponent<Animation>();
 		control.implementTemplate = spreader;
 		control.theCrane = crane.transform;
-		GameObject cart = Obj("Cart", crane.transform, 0, 50, 0);
+		// The cart, 26 out at rest as in the crane scene, at the height (32 above the rails) from
+		// which CraneControl hangs the hook by the joint's limit; the hook is made 2.5 inside it.
+		GameObject cart = Obj("Cart", crane.transform, 26, 32, 0);
 		control.wholeCart = cart.transform;
 		control.wholeCartRigid = cart.AddComponent<Rigidbody>();
-		control.CabinCamera = Cam("CabinCamera", cart.transform, 0, 0, 0, 0, 0);
-		control.ImplementCamera = Cam("ImplementCamera", cart.transform, 0, -2, 0, 0, 0);
+		control.CabinCamera = Cam("CabinCamera", cart.transform, 26, 32, 0, 0, 0);
+		control.ImplementCamera = Cam("ImplementCamera", cart.transform, 26, 30, 0, 0, 0);
 		control.lineR = Obj("Cables", crane.transform, 0, 0, 0).AddComponent<LineRenderer>();
 		control.mainLineR = Obj("MainCable", crane.transform, 0, 0, 0).AddComponent<LineRenderer>();
 		control.branding = new MeshRenderer[5];
@@ -65,7 +74,11 @@ public static partial class Scenes
 		control.aclip_Lock = Sound("Lock");
 		control.aclip_NoLock = Sound("NoLock");
 
-		// The straddle carrier: legs either side of the container it straddles, implement with four clamps.
+		// The straddle carrier: legs either side of the container it straddles and a frame across
+		// their top (which the cranes' vehicle rays meet), implement with four clamps. Its TrackPoint,
+		// which the AI steers onto its targets, is 4.3 ahead, so that at a crane's drop point (the
+		// crane's z + 4.3) the container is set under the crane's spreader; the safety bubble looks
+		// ahead of a carried container (half-length 6.1).
 		GameObject straddle = Obj("Straddle", templates, 0, 0, 0);
 		straddle.AddComponent<Rigidbody>();
 		straddle.AddComponent<GlobalInterface>();
@@ -77,7 +90,8 @@ public static partial class Scenes
 		straddle.AddComponent<CustomSplineController>().transformtemplate = Obj("SplinePoint", templates, 0, 0, 0).transform;
 		Box(Obj("LeftLeg", straddle.transform, -1.6f, 0, 0), new Vector3(0.4f, 20, 10), false).center = new Vector3(0, 5, 0);
 		Box(Obj("RightLeg", straddle.transform, 1.6f, 0, 0), new Vector3(0.4f, 20, 10), false).center = new Vector3(0, 5, 0);
-		ai.TrackPiont = Obj("TrackPoint", straddle.transform, 0, 0, 0).transform;
+		Box(Obj("Frame", straddle.transform, 0, 12, 0), new Vector3(3.6f, 1, 10), false);
+		ai.TrackPiont = Obj("TrackPoint", straddle.transform, 0, 0, 4.3f).transform;
 		drive.Implement = Obj("Implement", straddle.transform, 0, 8.3f, 0).transform;
 		drive.FrontLeftClamp = PortClamp("Snap1Collider", drive.Implement, -1, 5.8f);
 		drive.FrontRightClamp = PortClamp("Snap2Collider", drive.Implement, 1, 5.8f);
@@ -98,7 +112,7 @@ public static partial class Scenes
 		drive.wheels.right2Wheel = Obj("Right2", straddle.transform, 1.6f, 0.5f, 1.3f).transform;
 		drive.wheels.right3Wheel = Obj("Right3", straddle.transform, 1.6f, 0.5f, -1.3f).transform;
 		drive.wheels.right4Wheel = drive.colliders.right4Coll.transform;
-		GameObject bubble = Obj("SafetyBubble", straddle.transform, 0, 2, 9);
+		GameObject bubble = Obj("SafetyBubble", straddle.transform, 0, 2, 10);
 		bubble.AddComponent<VehicleCollision>();
 		Box(bubble, new Vector3(5, 4, 6), true);
 

@@ -1,8 +1,8 @@
 // The example host: loads a scene and runs the steps given on the command line.
 //   dotnet run --project example -- SCENE [STEP ...]
 // Steps: N (run N frames), click=TEXT, key=NAME, keyup=NAME, axis=NAME:V, button=NAME,
-// mouse=B, mouseup=B (hold and release mouse button B), pick=OBJECT, move=OBJECT:x,y,z[,heading],
-// seed=N, show.
+// mouse=B, mouseup=B (hold and release mouse button B), pick=OBJECT, move=OBJECT:x,y,z[,heading]
+// (OBJECT#N for the Nth object of that name), slider=V, seed=N, show.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -68,8 +68,13 @@ public static class Program
 				if (axis.Length != 2 || !float.TryParse(axis[1], NumberStyles.Float, CultureInfo.InvariantCulture, out v)) return "malformed axis";
 				Input.SetAxis(axis[0], v);
 				return null;
+			case "slider":
+				float value;
+				if (!Number(arg, out value)) return "malformed value";
+				GUI.Slide(value);
+				return null;
 			case "pick":
-				GameObject picked = GameObject.Find(arg);
+				GameObject picked = Find(arg);
 				if (picked == null) return "no object " + arg;
 				Input.Pick(picked);
 				return null;
@@ -79,13 +84,21 @@ public static class Program
 				float x = 0, y = 0, z = 0, heading = 0;
 				if (xyz.Length < 3 || xyz.Length > 4 || !Number(xyz[0], out x) || !Number(xyz[1], out y) || !Number(xyz[2], out z)) return "malformed position";
 				if (xyz.Length == 4 && !Number(xyz[3], out heading)) return "malformed heading";
-				GameObject moved = GameObject.Find(arg.Substring(0, colon));
+				GameObject moved = Find(arg.Substring(0, colon));
 				if (moved == null) return "no object " + arg.Substring(0, colon);
 				moved.transform.position = new Vector3(x, y, z);
 				if (xyz.Length == 4) moved.transform.rotation = Quaternion.Euler(0, heading, 0);
 				return null;
 		}
 		return "unknown step";
+	}
+
+	/// <summary>The object of that name, or with OBJECT#N the Nth of them.</summary>
+	static GameObject Find(string name)
+	{
+		int hash = name.LastIndexOf('#'), n;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0) return Host.Find(name.Substring(0, hash), n - 1);
+		return GameObject.Find(name);
 	}
 
 	static bool Number(string s, out float v) { return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v); }

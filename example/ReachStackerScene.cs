@@ -67,16 +67,18 @@ public static partial class Scenes
 		exit.Adjacent = new GameObject[] { null };
 		Box(Obj("Destroyer", null, 655, 32, 430), new Vector3(10, 8, 10), true).gameObject.AddComponent<Destroyer>();
 
-		// block 10: one container a row, rows 4 to 9, in column 7 where PickContainer looks
+		// block 10: three containers stacked a row (levels 1 to 3, 2.61 apart), rows 4 to 9, in column 7
+		// where PickContainer looks; it takes the top one
 		for (int r = 4; r < 10; r++)
-		{
-			Vector3 p = globals.CalcContainerPosition(10, r, 7, 1);
-			GameObject container = Obj("Block10Row" + r, null, p.x, p.y, p.z);
-			container.AddComponent<Rigidbody>();
-			container.AddComponent<AudioSource>();
-			container.AddComponent<ContainerScript>().aclip_Cont2Con = Sound("Cont2Con");
-			Box(container, new Vector3(2.44f, 2.6f, 12.2f), false).center = new Vector3(0, 1.3f, 0);
-		}
+			for (int l = 1; l <= 3; l++)
+			{
+				Vector3 p = globals.CalcContainerPosition(10, r, 7, l);
+				GameObject container = Obj("Block10Row" + r + "Level" + l, null, p.x, p.y, p.z);
+				container.AddComponent<Rigidbody>();
+				container.AddComponent<AudioSource>();
+				container.AddComponent<ContainerScript>().aclip_Cont2Con = Sound("Cont2Con");
+				Box(container, new Vector3(2.44f, 2.6f, 12.2f), false).center = new Vector3(0, 1.3f, 0);
+			}
 
 		coordinator.ReachStacker = rs;
 		coordinator.RoadTruckTemplate = new Transform[] { truck.transform };

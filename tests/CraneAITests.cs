@@ -3,61 +3,74 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Job 9: AI_Crane plans its load tasks from the ship's stacks, shifts the gantry to its row
-/// and runs the load cycle; straddles ask CraneControl.IsClear whether they may pass.</summary>
+/// and runs the load cycle on what the straddles bring (the port's chain, as PortChain runs it);
+/// straddles ask CraneControl.IsClear whether they may pass.</summary>
 public class CraneAITests
 {
-	static void Hook(CraneControl crane, float x, float y, int frames)
+	/// <summary>Each crane's load cycle, with what its straddle brings: it waits while the straddle
+	/// is under it, lifts the container, carries it over the ship at the travel height and sets it on
+	/// the emptiest stack of its row, on the hull's deck; every hook move within the hoist range.</summary>
+	[Fact]
+	public void CranesSetWhatTheirStraddlesBringOnTheEmptiestStacksOfTheirRows()
 	{
-		crane.hook.transform.position = new Vector3(x, y, 606.3f);
-		Host.RunFrames(frames);
+		GlobalCameraControl gcc = PortChain.Play(2);
+		Transform ship = GameObject.Find("Ship1").transform;
+		FillContainer fill = ship.GetComponent<FillContainer>();
+		// A straddle under a crane, its legs between the vehicle rays and its bubble beyond them: the rays meet its frame.
+		Vector3 parked = gcc.Drivables[5].position;
+		PortChain.Place(2, new Vector3(114.8f, 32, gcc.Drivables[1].position.z + 3), 0);
+		Assert.True(gcc.Drivables[1].GetComponent<AI_Crane>().CheckForVehicles());
+		PortChain.Place(2, parked, 90);
+		for (int n = 1; n <= 2; n++)
+		{
+			AI_Crane ai = gcc.Drivables[n - 1].GetComponent<AI_Crane>();
+			CraneControl control = ai.controlScript;
+			StraddleAI straddle = gcc.Drivables[3 + n].GetComponent<StraddleAI>();
+			int row = 2 * n - 1, cols = n == 1 ? 12 : 13;
+			Assert.Same(control.hook, Host.Find("Spreader(Clone)", n - 1));
+			// Rows 1 and 3 hold stacks of two in columns 1..4, so the ten tasks go to the empty columns.
+			Assert.Equal(Enumerable.Range(5, cols - 4).Concat(Enumerable.Range(5, 10 - cols + 4)), ai.theTasks.Select(t => t.shipStack.col));
+			Assert.All(ai.theTasks, t => Assert.Equal(row, t.shipStack.row));
+
+			// The straddle brings a container; the crane, shifted to its row, waits while it is below.
+			PortChain.ToStack(n, straddle);
+			PortChain.PickAndGoToLane(n, straddle);
+			Transform container = PortChain.Drop(n, straddle);
+			Vector3 slot = ship.TransformPoint(fill.ContainerPosition(row, 5, 1));
+			Assert.Equal(slot.z, control.theCrane.position.z, 0.02f);
+			PortChain.RunWhile(() => ai.curState != CraneOpStates.WaitForNoVehicles);
+			PortChain.Leave(n, straddle);
+			PortChain.RunWhile(() => ai.curState != CraneOpStates.Load_PickCont);
+			Assert.False(control.IsClear());
+
+			// The hook on the container: locked, raised 8, then across at the travel height.
+			Vector3 c = container.position;
+			Step(n, control, c.x, c.y + 2.4f, CraneOpStates.Load_PickCont);
+			Assert.Same(container.gameObject, control.CarriedContainer);
+			Step(n, control, c.x, c.y + 10.4f, CraneOpStates.Load_RaiseAfterPickup);
+			Step(n, control, 90, 41.25f, CraneOpStates.Load_MoveOntoShip);
+			Step(n, control, slot.x, 41.25f, CraneOpStates.Load_MoveOntopOfTarget);
+			Assert.True(control.IsClear());
+			// Down onto the deck, where it is let go at the stack's first level.
+			Step(n, control, slot.x, slot.y + 2.41f, CraneOpStates.Load_LowerOntoShip);
+			Assert.Null(control.CarriedContainer);
+			Assert.True(Vector3.Distance(slot, container.position) < 0.05f, slot + " != " + container.position);
+			Assert.Equal(1, ai.ContainersInStack(ship.gameObject, row, 5));
+			// Up and back to land: the task is done and the next one starts.
+			Step(n, control, slot.x, 42.5f, CraneOpStates.Load_RaiseAfterDropping);
+			Step(n, control, 100, 42.5f, CraneOpStates.Load_MoveBackToLand);
+			Assert.True(ai.theTasks[0].done);
+			PortChain.RunWhile(() => ai.curState != CraneOpStates.Load_FindCont);
+		}
 	}
 
-	[Fact]
-	public void LoadCycleSetsAGroundContainerOnTheEmptiestStackOfItsRow()
+	/// <summary>Moves crane n's hook centre to x, y and runs until the AI leaves the state.</summary>
+	static void Step(int n, CraneControl control, float x, float y, CraneOpStates state)
 	{
-		Scenes.Load("port");
-		Host.RunFrames(5);
-		GameObject craneA = GameObject.Find("CraneA");
-		AI_Crane ai = craneA.GetComponent<AI_Crane>();
-		CraneControl control = craneA.GetComponent<CraneControl>();
-		// Row 1 holds stacks of two in columns 1..4, so the ten tasks go to the empty columns.
-		Assert.Equal(new[] { 5, 6, 7, 8, 9, 10, 11, 12, 5, 6 }, ai.theTasks.Select(t => t.shipStack.col));
-		Assert.All(ai.theTasks, t => Assert.Equal(1, t.shipStack.row));
-		// A container on the ground under the crane (a straddle's drop), then Play: unfold, shift to row 1 (z 606.3).
-		GameObject container = GameObject.Find("/Container1(Clone)");
-		container.transform.position = new Vector3(121.2f, 32, 606.3f);
-		GUI.Click("Play");
-		Host.RunFrames(575);
-		Assert.Equal(606.3f, craneA.transform.position.z, 0.02f);
-		Assert.Equal(CraneOpStates.Load_PickCont, ai.curState);
-		// A vehicle below stops the crane until it has gone.
-		GameObject straddle = GameObject.Find("Straddle(Clone)");
-		Vector3 parked = straddle.transform.position;
-		straddle.transform.position = new Vector3(114.3f, 32, 606);
-		Host.RunFrames(10);
-		Assert.Equal(CraneOpStates.WaitForNoVehicles, ai.curState);
-		Assert.Equal(0f, control.controls.cartMovement);
-		straddle.transform.position = parked;
-		Host.RunFrames(80);
-		Assert.Equal(CraneOpStates.Load_PickCont, ai.curState);
-		// The hook (moved where the joint would hang it) on the container: locked, raised 8.
-		Hook(control, 121.2f, 34.4f, 40);
-		Assert.Same(container, control.CarriedContainer);
-		Assert.Equal(CraneOpStates.Load_RaiseAfterPickup, ai.curState);
-		Assert.False(control.IsClear());
-		// Over the stacks at 41.25 to the ship's edge, across to column 5, down onto it.
-		Hook(control, 121.2f, 42.4f, 10);
-		Hook(control, 90, 41.25f, 10);
-		Hook(control, 69.8f, 41.25f, 10);
-		Hook(control, 69.8f, 29.31f, 10);
-		Assert.Null(control.CarriedContainer);
-		Assert.True(Vector3.Distance(new Vector3(69.8f, 26.91f, 606.3f), container.transform.position) < 0.05f);
-		Assert.True(control.IsClear());
-		// Up and back to land: the count reaches zero, the task is done and the next one starts.
-		Hook(control, 69.8f, 42.5f, 10);
-		Hook(control, 100, 42.5f, 60);
-		Assert.True(ai.theTasks[0].done);
-		Assert.Equal(CraneOpStates.Load_FindCont, ai.curState);
+		AI_Crane ai = control.GetComponent<AI_Crane>();
+		Assert.Equal(state, ai.curState);
+		PortChain.Hook(n, control, x, y);
+		PortChain.RunWhile(() => ai.curState == state);
 	}
 
 	[Fact]

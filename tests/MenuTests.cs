@@ -76,11 +76,13 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void PauseMenuOptionsStepThroughTheResolutionsWithinTheListAndApplyThem()
+	public void PauseMenuOptionsSetTheVolumeAndStepThroughTheResolutionsWithinTheListAndApplyThem()
 	{
 		Scenes.Load("crane");
 		Run("2", "click=Options", "2");
 		Assert.True(Shows("Volume") && Shows("1024X768") && Shows("FullScreen [ ]"));
+		Run("slider=0.3", "1");
+		Assert.Equal(0.3f, AudioListener.volume);
 		Run("click=<", "1", "click=<", "1", "click=<", "2");
 		Assert.True(Shows("640X480"));
 		Run("click=>", "1", "click=>", "1", "click=>", "1", "click=>", "1", "click=>", "2");

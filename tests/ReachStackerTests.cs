@@ -3,9 +3,6 @@ using Xunit;
 
 static class ReachStackerScene
 {
-	/// <summary>Where a container stands from the stacker (facing +x, boom at rest) for its spreader to grip it.</summary>
-	public static readonly Vector3 Grip = new Vector3(5.23f, 0, 0.1f);
-
 	/// <summary>Loads the reachstacker scene and clicks Play, as the example does.</summary>
 	public static ReachStackerArcadeCoordinator Play()
 	{
@@ -15,22 +12,37 @@ static class ReachStackerScene
 		return (ReachStackerArcadeCoordinator)Object.FindObjectOfType(typeof(ReachStackerArcadeCoordinator));
 	}
 
-	/// <summary>Moves the stacker to the target and locks it (the Pickup button); gives back where the
-	/// carried container sits from the stacker.</summary>
-	public static Vector3 LiftTarget(ReachStackerArcadeCoordinator game)
+	/// <summary>Lifts the container off its stack with the player's keys: raises and extends the boom
+	/// until the clamps reach its top, moves the stacker on the ground so the spreader is over it,
+	/// locks it (the Pickup button), backs off and lowers the boom until the container is just above
+	/// the ground; gives back where the carried container sits from the stacker.</summary>
+	public static Vector3 LiftTarget(ReachStackerArcadeCoordinator game, GameObject container)
 	{
-		Transform stacker = game.ReachStacker.transform, target = game.TargetContainer.transform;
-		stacker.position = target.position - Grip;
+		Transform stacker = game.ReachStacker.transform, target = container.transform;
+		Transform implement = game.ReachStacker.GetComponent<DriveReachStacker>().Implement.transform;
+		Input.KeyDown(KeyCode.Keypad8);
+		Input.KeyDown(KeyCode.Keypad9);
+		for (int i = 0; i < 2000 && implement.position.y < target.position.y + 3.45f; i++) Host.Frame();
+		Input.KeyUp(KeyCode.Keypad8);
+		Input.KeyUp(KeyCode.Keypad9);
+		Host.RunFrames(2);
+		Vector3 reach = implement.TransformPoint(-0.1f, -3.45f, -0.77f) - stacker.position;
+		stacker.position = new Vector3(target.position.x - reach.x, stacker.position.y, target.position.z - reach.z);
 		Host.RunFrames(2);
 		Input.PressButton("Pickup");
 		Host.RunFrames(3);
+		stacker.position -= stacker.forward * 3;
+		Input.KeyDown(KeyCode.Keypad2);
+		for (int i = 0; i < 2000 && target.position.y > 32.02f; i++) Host.Frame();
+		Input.KeyUp(KeyCode.Keypad2);
+		Host.RunFrames(2);
 		return target.position - stacker.position;
 	}
 
-	/// <summary>Moves the stacker so that the container it carries is at p, and lets it go.</summary>
+	/// <summary>Moves the stacker on the ground so that the container it carries is over p, and lets it go.</summary>
 	public static void SetDown(ReachStackerArcadeCoordinator game, Vector3 grip, Vector3 p)
 	{
-		game.ReachStacker.transform.position = p - grip;
+		game.ReachStacker.transform.position = new Vector3(p.x - grip.x, game.ReachStacker.transform.position.y, p.z - grip.z);
 		Host.RunFrames(2);
 		Input.PressButton("Pickup");
 		Host.RunFrames(3);
@@ -58,7 +70,7 @@ public class ReachStackerGameTests
 		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
 		GameObject target = game.TargetContainer;
 		Assert.StartsWith("Block10Row", target.name);
-		Vector3 grip = ReachStackerScene.LiftTarget(game);
+		Vector3 grip = ReachStackerScene.LiftTarget(game, target);
 		Assert.Equal(100, game.Score);
 
 		AIRoadTruck truck = game.myRoadTruck.GetComponent<AIRoadTruck>();
@@ -89,14 +101,11 @@ public class ReachStackerDrivingTests
 	{
 		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
 		DriveReachStacker drive = game.ReachStacker.GetComponent<DriveReachStacker>();
-		GameObject container = GameObject.Find("Block10Row6");
+		GameObject container = GameObject.Find("Block10Row6Level3");
 		Input.PressButton("Pickup");
 		Host.RunFrames(3);
 		Assert.Null(drive.CarriedContainer);
-		game.ReachStacker.transform.position = container.transform.position - ReachStackerScene.Grip;
-		Host.RunFrames(2);
-		Input.PressButton("Pickup");
-		Host.RunFrames(3);
+		ReachStackerScene.LiftTarget(game, container);
 		Assert.Same(drive.Implement.transform, container.transform.parent);
 		Assert.True(container.GetComponent<Rigidbody>().isKinematic);
 		Input.PressButton("Pickup");
@@ -163,7 +172,7 @@ public class RoadTruckTests
 		Host.RunFrames(2);
 		Assert.Equal(0, truck.DriveScript.controls.gas);
 		Assert.True(truck.DriveScript.controls.brake > 0);
-		Vector3 grip = ReachStackerScene.LiftTarget(game);
+		Vector3 grip = ReachStackerScene.LiftTarget(game, game.TargetContainer);
 		Host.RunFrames(30);
 		ReachStackerScene.DriveRoute(truck.transform);
 		Assert.Equal("Wait for Container", gi.ObjectText);

@@ -1,15 +1,16 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10 and 11: the straddle carrier in the port scene (level 4), by its AI and by hand,
-/// with moves standing in for the vehicle physics.</summary>
-public class StraddleTests
+/// <summary>The port after Play (seed 4: three-high targets near the West aisle keep the runs
+/// short; any seed works), run through the example's own steps: moves stand in for the straddles'
+/// wheels (their TrackPoint onto the point the AI steers for, facing the way they go) and for the
+/// cranes' hook joints (the hook hangs at the cart's height less the joint's limit).</summary>
+static class PortChain
 {
-	/// <summary>Loads the port with seed 4 (a three-high target near West500 keeps the AI run
-	/// short; any seed works) and presses Play.</summary>
-	static GlobalCameraControl PlayPort(int frames)
+	public static GlobalCameraControl Play(int frames)
 	{
 		Scenes.Load("port");
 		UnityEngine.Random.seed = 4;
@@ -19,98 +20,175 @@ public class StraddleTests
 		return (GlobalCameraControl)UnityEngine.Object.FindObjectOfType(typeof(GlobalCameraControl));
 	}
 
-	static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
+	static string F(float v) { return v.ToString(CultureInfo.InvariantCulture); }
 
-	/// <summary>Moves the straddle onto each next point while the AI stays in its state, a frame each.</summary>
-	static void Follow(Transform straddle, Func<bool> still, Func<Vector3> next)
+	static void Move(string name, Vector3 p, float heading)
+	{
+		Assert.Null(Program.Step("move=" + name + ":" + F(p.x) + "," + F(p.y) + "," + F(p.z) + "," + F(heading)));
+	}
+
+	/// <summary>Straddle n (the nth Straddle(Clone)) with its origin at p, facing heading; a frame.</summary>
+	public static void Place(int n, Vector3 p, float heading)
+	{
+		Move("Straddle(Clone)#" + n, new Vector3(p.x, 32, p.z), heading);
+		Host.Frame();
+	}
+
+	/// <summary>Straddle n driven so that its TrackPoint is on p; a frame.</summary>
+	public static void Drive(int n, StraddleAI ai, Vector3 p)
+	{
+		Vector3 d = p - ai.TrackPiont.position;
+		float heading = Mathf.Abs(d.x) + Mathf.Abs(d.z) < 0.01f ? ai.transform.eulerAngles.y : Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
+		Place(n, p - Quaternion.Euler(0, heading, 0) * ai.TrackPiont.localPosition, heading);
+	}
+
+	/// <summary>Drives onto each next point while the AI stays in its state, a frame each.</summary>
+	public static void Follow(int n, StraddleAI ai, Func<bool> still, Func<Vector3> next)
 	{
 		for (int i = 0; still(); i++)
 		{
 			Assert.True(i < 60, "stuck");
-			straddle.position = next();
-			Host.Frame();
+			Drive(n, ai, next());
 		}
 	}
 
-	static void RunWhile(Func<bool> still)
+	public static void RunWhile(Func<bool> still)
 	{
 		for (int i = 0; still(); i++)
 		{
-			Assert.True(i < 600, "stuck");
+			Assert.True(i < 1500, "stuck");
 			Host.Frame();
 		}
 	}
 
-	/// <summary>Job 10: after Play the straddle takes the top of the highest column of its row,
-	/// follows the network and spline, picks it with four clamps, leaves the row, carries it along
-	/// its crane lane and drops it there; a vehicle in its safety bubble cuts the gas and brakes.</summary>
-	[Fact]
-	public void StraddleAIPicksFromTheYardDropsAtItsCraneAndStopsForVehicles()
+	/// <summary>From Play to its yard target: the network path to the row's start, the spline into
+	/// the row, then over the stack along the row.</summary>
+	public static void ToStack(int n, StraddleAI ai)
 	{
-		GlobalCameraControl gcc = PlayPort(55);
-		Transform s = gcc.Drivables[4];
-		StraddleAI ai = s.GetComponent<StraddleAI>();
-		DriveStraddle drive = s.GetComponent<DriveStraddle>();
-		Globals g = (Globals)UnityEngine.Object.FindObjectOfType(typeof(Globals));
-
-		// The target: column 4, the highest with a stack, and the top container there, by raycast.
-		Assert.Equal(HighLevelStates.YardPickup, ai.HighState);
-		Assert.Equal(StraddleOpStates.NetworkMove, ai.OpState);
-		Assert.Equal(4, ai.myTarget.col);
-		int height = ((ContBlock)g.g_Cont[ai.block - 1]).rows[ai.row - 1].cols[3];
-		Transform target = ai.myTarget.Container;
-		Near(g.CalcContainerPosition(ai.block, ai.row, 4, height), target.position);
-
-		// The network path to the row's start point, then the spline into the row up to the stack.
-		Follow(s, () => ai.OpState == StraddleOpStates.NetworkMove, () => (Vector3)ai.NetworkWPs[ai.NetworkWPsIndex]);
+		RunWhile(() => ai.OpState != StraddleOpStates.NetworkMove || !ai.OnNetwork);
+		Follow(n, ai, () => ai.OpState == StraddleOpStates.NetworkMove, () => (Vector3)ai.NetworkWPs[ai.NetworkWPsIndex]);
 		Host.Frame();
-		Assert.Equal(40, ai.NumWaypoints);
-		Near(ai.myTarget.AlignmentPoint, ai.WayPoints[39]);
-		Follow(s, () => ai.OpState == StraddleOpStates.MoveToPoint, () => ai.WayPoints[ai.CurrentWaypoint]);
-		Assert.Equal(StraddleOpStates.AlignAtPoint, ai.OpState);
+		Follow(n, ai, () => ai.OpState == StraddleOpStates.MoveToPoint, () => ai.WayPoints[ai.CurrentWaypoint]);
+		Place(n, ai.myTarget.Container.position, 90);
+	}
 
-		// Aligned over the stack, turned along the row: it lowers the implement, clamps and lifts.
-		s.position = new Vector3(target.position.x, 32, target.position.z);
-		s.rotation = Quaternion.Euler(0, 90, 0);
-		Host.Frame();
+	/// <summary>Lifts the target, leaves the row, and takes the network to the crane lane's start.</summary>
+	public static void PickAndGoToLane(int n, StraddleAI ai)
+	{
 		RunWhile(() => ai.OpState == StraddleOpStates.PickUpContainer);
-		Assert.Equal(StraddleOpStates.MoveToExit, ai.OpState);
-		Assert.Equal(target.gameObject, drive.CarriedContainer);
-		foreach (Collider clamp in new[] { drive.FrontLeftClamp, drive.FrontRightClamp, drive.BackLeftClamp, drive.BackRightClamp })
-			Assert.Equal(target.gameObject, clamp.GetComponent<ImplementClamp>().AttachedTo);
-		Assert.Equal(drive.Implement, target.parent);
-		Assert.True(drive.Implement.localPosition.y >= 8.3f);
+		Drive(n, ai, ai.myTarget.ExitPoint);
+		// The drive to the lane takes longer than these moves: by then its crane stands at its row.
+		RunWhile(() => ai.theCrane.GetComponent<AI_Crane>().curState == CraneOpStates.Start);
+		RunWhile(() => ai.HighState != HighLevelStates.CraneDrop || !ai.OnNetwork);
+		Follow(n, ai, () => ai.OpState == StraddleOpStates.NetworkMove, () => ai.OnNetwork ? (Vector3)ai.NetworkWPs[ai.NetworkWPsIndex] : ai.TrackPiont.position);
+		Follow(n, ai, () => ai.mtcwp < 6, () => GameObject.Find("P" + Math.Max(ai.mtcwp, 1)).transform.position + ai.LaneOffset);
+	}
 
-		// Out of the row, then by network to the crane approach and along lane 2 past P1..P5.
-		s.position = ai.myTarget.ExitPoint;
-		Host.RunFrames(3);
-		Assert.Equal(HighLevelStates.CraneDrop, ai.HighState);
-		Follow(s, () => ai.OpState == StraddleOpStates.NetworkMove, () => ai.OnNetwork ? (Vector3)ai.NetworkWPs[ai.NetworkWPsIndex] : s.position);
-		Near(new Vector3(150, 32, 400), s.position);
-		Host.Frame();
-		Near(new Vector3(114.8f, 32, ai.theCrane.position.z + 4.3f), ai.DropPoint);
-		s.rotation = Quaternion.identity;
-		Follow(s, () => ai.mtcwp < 6, () => GameObject.Find("P" + ai.mtcwp).transform.position + new Vector3(-6.2f, 0, 0));
-		// Past P5 it waits while the crane ahead is busy, and its panel says so.
-		Host.Frame();
-		Assert.Equal("Crane Is Not Clear", s.GetComponent<GlobalInterface>().ObjectText);
+	/// <summary>Once the crane ahead is clear, to the drop point, where the AI lowers the container
+	/// and lets it go; gives back the container.</summary>
+	public static Transform Drop(int n, StraddleAI ai)
+	{
+		Transform carried = ai.GetComponent<DriveStraddle>().CarriedContainer.transform;
+		RunWhile(() => !ai.IsCraneClear());
+		Drive(n, ai, ai.DropPoint);
+		RunWhile(() => ai.GetComponent<DriveStraddle>().CarriedContainer != null);
+		return carried;
+	}
 
-		// At the drop point it lowers the container and lets it go, then leaves by P6.
-		s.position = ai.DropPoint;
-		RunWhile(() => drive.CarriedContainer != null);
-		Assert.Null(target.parent);
-		Near(new Vector3(ai.DropPoint.x, target.position.y, ai.DropPoint.z), target.position);
-		Assert.InRange(drive.Implement.localPosition.y, 2.6f, 2.66f);
-		s.position = GameObject.Find("P6").transform.position + new Vector3(-6.2f, 0, 0);
-		Host.RunFrames(2);
-		Assert.Equal(HighLevelStates.YardPickup, ai.HighState);
+	/// <summary>Out of the lane by P6, back to a yard pickup, and on to its first network point.</summary>
+	public static void Leave(int n, StraddleAI ai)
+	{
+		Drive(n, ai, GameObject.Find("P6").transform.position + ai.LaneOffset);
+		RunWhile(() => ai.HighState != HighLevelStates.YardPickup || !ai.OnNetwork);
+		Drive(n, ai, (Vector3)ai.NetworkWPs[0]);
+	}
+
+	/// <summary>Both straddles each bring a yard container to their crane; gives back the two.</summary>
+	public static Transform[] BothToTheirCranes(GlobalCameraControl gcc)
+	{
+		Transform[] dropped = new Transform[2];
+		for (int n = 1; n <= 2; n++)
+		{
+			StraddleAI ai = gcc.Drivables[3 + n].GetComponent<StraddleAI>();
+			ToStack(n, ai);
+			PickAndGoToLane(n, ai);
+			dropped[n - 1] = Drop(n, ai);
+			Leave(n, ai);
+		}
+		return dropped;
+	}
+
+	/// <summary>Crane n's hook moved so that its ContainerProxy (the AI's hook centre) is at x, y,
+	/// under the cart on the crane's z; the joint's limit stays within CraneControl's 7.5 to 32.65.</summary>
+	public static void Hook(int n, CraneControl crane, float x, float y)
+	{
+		float hookY = y + crane.hook.transform.position.y - crane.hookCenter.position.y;
+		Assert.InRange(crane.wholeCart.position.y - hookY, 7.5f, 32.65f);
+		Move("Spreader(Clone)#" + n, new Vector3(x, hookY, crane.theCrane.position.z), 0);
+	}
+}
+
+/// <summary>Jobs 10 and 11: the straddle carrier in the port scene (level 4), by its AI and by hand,
+/// with moves standing in for the vehicle physics.</summary>
+public class StraddleTests
+{
+	static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
+
+	/// <summary>Job 10: after Play each straddle takes the top of the highest column of its row,
+	/// follows the network and spline, picks it with four clamps, leaves the row, takes its crane
+	/// lane, waits while the crane ahead is busy and sets the container under its crane's spreader,
+	/// then drives on by P6 (its bubble clear of what it set down); a vehicle in its safety bubble
+	/// cuts the gas and brakes.</summary>
+	[Fact]
+	public void StraddlesPickFromTheYardDropUnderTheirCranesAndStopForVehicles()
+	{
+		GlobalCameraControl gcc = PortChain.Play(2);
+		Globals g = (Globals)UnityEngine.Object.FindObjectOfType(typeof(Globals));
+		for (int n = 1; n <= 2; n++)
+		{
+			Transform s = gcc.Drivables[3 + n];
+			StraddleAI ai = s.GetComponent<StraddleAI>();
+			DriveStraddle drive = s.GetComponent<DriveStraddle>();
+			Assert.Same(s.gameObject, Host.Find("Straddle(Clone)", n - 1));
+			Assert.Same(gcc.Drivables[n - 1], ai.theCrane);
+
+			// The target: column 4, the highest with a stack, and the top container there, by raycast.
+			PortChain.ToStack(n, ai);
+			Assert.Equal(4, ai.myTarget.col);
+			int height = ((ContBlock)g.g_Cont[ai.block - 1]).rows[ai.row - 1].cols[3];
+			Transform target = ai.myTarget.Container;
+			Near(g.CalcContainerPosition(ai.block, ai.row, 4, height), target.position);
+			Assert.Equal(40, ai.NumWaypoints);
+			Assert.Equal(StraddleOpStates.PickUpContainer, ai.OpState);
+
+			// Lowered until all four clamps hold it, lifted, out of the row to the lane.
+			PortChain.PickAndGoToLane(n, ai);
+			Assert.Equal(target.gameObject, drive.CarriedContainer);
+			foreach (Collider clamp in new[] { drive.FrontLeftClamp, drive.FrontRightClamp, drive.BackLeftClamp, drive.BackRightClamp })
+				Assert.Equal(target.gameObject, clamp.GetComponent<ImplementClamp>().AttachedTo);
+			Assert.True(drive.Implement.localPosition.y >= 8.3f);
+			Near(new Vector3(114.8f, 32, ai.theCrane.position.z + 4.3f), ai.DropPoint);
+			Host.Frame();
+			if (n == 1) Assert.Equal("Crane Is Not Clear", s.GetComponent<GlobalInterface>().ObjectText);
+
+			// Set down on the ground under the crane's hook (on the crane's z), and the straddle goes on.
+			Assert.Same(target, PortChain.Drop(n, ai));
+			Assert.Null(target.parent);
+			Near(new Vector3(114.8f, target.position.y, ai.theCrane.position.z), target.position);
+			Assert.InRange(target.position.y, 31.95f, 32.05f);
+			Host.RunFrames(30);
+			Assert.False(((VehicleCollision)s.GetComponentInChildren(typeof(VehicleCollision))).collisionOverallStatus);
+			Assert.True(drive.controls.gas > 0);
+			PortChain.Leave(n, ai);
+		}
 
 		// A vehicle (the tractor) in the safety bubble: gas cut, brakes on, the AI holds.
-		gcc.Drivables[3].position = s.TransformPoint(0, 0, 9);
+		Transform last = gcc.Drivables[5];
+		gcc.Drivables[3].position = last.TransformPoint(0, 0, 10);
 		Host.RunFrames(2);
-		Assert.Equal(0, drive.controls.gas);
-		Assert.True(drive.colliders.left1Coll.brakeTorque > 0);
-		Assert.Equal("Avoiding a Collision", s.GetComponent<GlobalInterface>().ObjectText);
+		Assert.Equal(0, last.GetComponent<DriveStraddle>().controls.gas);
+		Assert.True(last.GetComponent<DriveStraddle>().colliders.left1Coll.brakeTorque > 0);
+		Assert.Equal("Avoiding a Collision", last.GetComponent<GlobalInterface>().ObjectText);
 	}
 
 	/// <summary>Job 11: taken over with ToggleDriveable, the straddle moves its implement within
@@ -119,7 +197,7 @@ public class StraddleTests
 	[Fact]
 	public void StraddleByHandDrivesLiftsPicksAndDrawsItsPanels()
 	{
-		GlobalCameraControl gcc = PlayPort(2);
+		GlobalCameraControl gcc = PortChain.Play(2);
 		for (int i = 0; i < 5; i++)
 		{
 			Input.PressButton("ToggleDriveable");

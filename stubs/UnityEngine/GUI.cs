@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI and Screen: each OnGUI pass records what it draws (kind,
 // rect, text or texture name) for the host to print; a Button or RepeatButton answers true in the
 // pass where the host clicks its text or texture name; a Toggle flips when clicked; sliders give
-// back their value.
+// back their value, or the value the host drags them to.
 using System;
 using System.Collections.Generic;
 
@@ -24,6 +24,7 @@ namespace UnityEngine
 		static List<GUIElement> drawn = new List<GUIElement>();
 		static string click;
 		static int clickSkip;
+		static float? slide;
 
 		// ---- host side ----
 		/// <summary>What the OnGUI passes of the last frame drew.</summary>
@@ -38,15 +39,18 @@ namespace UnityEngine
 			clickSkip = nth ? int.Parse(text.Substring(hash + 1)) - 1 : 0;
 			ClickHit = false;
 		}
+		/// <summary>Drags the sliders drawn in the next frame to this value (within their ends).</summary>
+		public static void Slide(float value) { slide = value; }
 		/// <summary>Whether the last click found its button.</summary>
 		public static bool ClickHit;
 
-		internal static void Reset() { skin = null; matrix = Matrix4x4.identity; drawing.Clear(); drawn.Clear(); click = null; }
+		internal static void Reset() { skin = null; matrix = Matrix4x4.identity; drawing.Clear(); drawn.Clear(); click = null; slide = null; }
 		internal static void BeginFrame() { drawing.Clear(); matrix = Matrix4x4.identity; }
-		internal static void EndFrame() { drawn = new List<GUIElement>(drawing); click = null; }
+		internal static void EndFrame() { drawn = new List<GUIElement>(drawing); click = null; slide = null; }
 
 		static void Draw(string kind, Rect rect, string text) { drawing.Add(new GUIElement { kind = kind, rect = rect, text = text }); }
 		static string Name(Texture t) { return t == null ? "" : t.name; }
+		static float Slid(float value, float a, float b) { return slide == null ? value : Mathf.Clamp(slide.Value, Math.Min(a, b), Math.Max(a, b)); }
 		static bool Clicked(string text)
 		{
 			if (click == null || text != click || clickSkip-- > 0) return false;
@@ -70,11 +74,13 @@ namespace UnityEngine
 		}
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
+			value = Slid(value, leftValue, rightValue);
 			Draw("HorizontalSlider", position, value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 			return value;
 		}
 		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue)
 		{
+			value = Slid(value, topValue, bottomValue);
 			Draw("VerticalSlider", position, value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 			return value;
 		}

@@ -395,8 +395,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>GameObject.Find: an active object by name, or by a path of names ("/Root" from
-		/// the top).</summary>
-		public static GameObject Find(string name)
+		/// the top); the host may skip the first matches to reach the Nth.</summary>
+		public static GameObject Find(string name, int skip = 0)
 		{
 			bool fromRoot = name.StartsWith("/");
 			string[] parts = name.TrimStart('/').Split('/');
@@ -406,7 +406,7 @@ namespace UnityEngine
 				Transform t = go.tf;
 				int i = parts.Length - 1;
 				while (i >= 0 && t != null && t.go.name == parts[i]) { t = t.parentTf; i--; }
-				if (i < 0 && (!fromRoot || t == null)) return go;
+				if (i < 0 && (!fromRoot || t == null) && skip-- == 0) return go;
 			}
 			return null;
 		}
