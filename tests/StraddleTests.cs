@@ -103,21 +103,6 @@ static class PortChain
 		Drive(n, ai, (Vector3)ai.NetworkWPs[0]);
 	}
 
-	/// <summary>Both straddles each bring a yard container to their crane; gives back the two.</summary>
-	public static Transform[] BothToTheirCranes(GlobalCameraControl gcc)
-	{
-		Transform[] dropped = new Transform[2];
-		for (int n = 1; n <= 2; n++)
-		{
-			StraddleAI ai = gcc.Drivables[3 + n].GetComponent<StraddleAI>();
-			ToStack(n, ai);
-			PickAndGoToLane(n, ai);
-			dropped[n - 1] = Drop(n, ai);
-			Leave(n, ai);
-		}
-		return dropped;
-	}
-
 	/// <summary>Crane n's hook moved so that its ContainerProxy (the AI's hook centre) is at x, y,
 	/// under the cart on the crane's z; the joint's limit stays within CraneControl's 7.5 to 32.65.</summary>
 	public static void Hook(int n, CraneControl crane, float x, float y)
@@ -164,6 +149,7 @@ public class StraddleTests
 			// Lowered until all four clamps hold it, lifted, out of the row to the lane.
 			PortChain.PickAndGoToLane(n, ai);
 			Assert.Equal(target.gameObject, drive.CarriedContainer);
+			Assert.Equal(drive.Implement, target.parent);
 			foreach (Collider clamp in new[] { drive.FrontLeftClamp, drive.FrontRightClamp, drive.BackLeftClamp, drive.BackRightClamp })
 				Assert.Equal(target.gameObject, clamp.GetComponent<ImplementClamp>().AttachedTo);
 			Assert.True(drive.Implement.localPosition.y >= 8.3f);
@@ -176,6 +162,7 @@ public class StraddleTests
 			Assert.Null(target.parent);
 			Near(new Vector3(114.8f, target.position.y, ai.theCrane.position.z), target.position);
 			Assert.InRange(target.position.y, 31.95f, 32.05f);
+			Assert.InRange(drive.Implement.localPosition.y, 2.6f, 2.66f);
 			Host.RunFrames(30);
 			Assert.False(((VehicleCollision)s.GetComponentInChildren(typeof(VehicleCollision))).collisionOverallStatus);
 			Assert.True(drive.controls.gas > 0);
