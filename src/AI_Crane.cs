@@ -410,7 +410,7 @@ public class AI_Crane : MonoBehaviour {
                     sb.targY += 1.5f;
                     // After the drop the hook climbs 1.5, or to maxObstacleY + 1.5 when that is
                     // higher, before heading back.
-                    if (sb.maxObstacleY > sb.targY)
+                    if (sb.maxObstacleY + 1.5f > sb.targY)
                         sb.targY = sb.maxObstacleY + 1.5f;
                     curState = CraneOpStates.Load_RaiseAfterDropping;
                 }
@@ -762,8 +762,8 @@ public class AI_Crane : MonoBehaviour {
             counts[column - 1] = (ContainersInStack (theJob.ship, theJob.row, column));
             total += counts[column - 1];
         }
-        // total is counted once, so planning stops early only when the row started with zero
-        // counted containers.
+        // total counts down with each planned task, so planning stops once the row's counted
+        // containers are all taken.
         for (int next = 0; next < theJob.numCont; next++) {
             if (total == 0)
                 break; // Done
@@ -784,6 +784,7 @@ public class AI_Crane : MonoBehaviour {
                 }
             }
             counts [task.shipStack.col - 1]--;
+            total--;
             tlist.Push (task);
         }
         return tlist;

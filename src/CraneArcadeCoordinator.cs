@@ -208,8 +208,8 @@ public class CraneArcadeCoordinator : MonoBehaviour
 		((StraddleAI)NewStraddle.GetComponent(typeof(StraddleAI))).OpState = StraddleOpStates.MoveToCrane;
 		((StraddleAI)NewStraddle.GetComponent(typeof(StraddleAI))).SetGlobals((Globals)GetComponent(typeof(Globals)));
 
-		// The cast floors, so the last template is picked only when Random.value is exactly 1.
-		NewContainer = (Transform)Instantiate(ContainerTemplate[(int)(UnityEngine.Random.value*(ContainerTemplate.Length-1))], new Vector3(130, 32, 390), Q);
+		// Integer Random.Range excludes the upper bound, so each template is equally likely.
+		NewContainer = (Transform)Instantiate(ContainerTemplate[UnityEngine.Random.Range(0, ContainerTemplate.Length)], new Vector3(130, 32, 390), Q);
 		
 		NewContainer.gameObject.AddComponent(typeof(TrackedContainer));
 		

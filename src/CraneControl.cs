@@ -269,15 +269,15 @@ public class CraneControl : MonoBehaviour {
         if (Mathf.Abs(controls.cartMovement) > 0.01f) {
             Vector3 cartPos = wholeCart.localPosition;
             cartPos.x = cartPos.x - controls.cartMovement * Time.fixedDeltaTime;
-            // Only the outward end is clamped at -55; nothing here limits travel the other way.
+            // The cart travels between the outward end at -55 and its starting position.
             if (cartPos.x < -55f) cartPos.x = -55f;
+            if (cartPos.x > cabinOriginX) cartPos.x = cabinOriginX;
             wholeCart.localPosition = cartPos;
             cartMoved = true;
         }
         if (cartMoved) {
             // Maps cart travel to the animation: 26 + 55 = 81 units of travel span the 13.35 s
-            // clip, so moving 40.5 units from the start sets time 6.675. Moving the cart past its
-            // start gives a negative time.
+            // clip, so moving 40.5 units from the start sets time 6.675.
             float cartProgress = (cabinOriginX - wholeCart.localPosition.x) / (26 + 55);
             anim["cartMovement"].time = 13.35f * cartProgress;
         }

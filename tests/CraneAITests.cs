@@ -21,6 +21,9 @@ public class CraneAITests
 		PortChain.Place(2, new Vector3(114.8f, 32, gcc.Drivables[1].position.z + 3), 0);
 		Assert.True(gcc.Drivables[1].GetComponent<AI_Crane>().CheckForVehicles());
 		PortChain.Place(2, parked, 90);
+		// Unloading ten from row 1 plans only the eight there, two from each of columns 1..4.
+		CraneJob unload = new CraneJob { ship = ship.gameObject, script = fill, row = 1, numCont = 10 };
+		Assert.Equal(new[] { 1, 2, 3, 4, 1, 2, 3, 4 }, ((CraneTask[])gcc.Drivables[0].GetComponent<AI_Crane>().DecomposeUnloadingTask(unload).ToBuiltin(typeof(CraneTask))).Select(t => t.shipStack.col));
 		for (int n = 1; n <= 2; n++)
 		{
 			AI_Crane ai = gcc.Drivables[n - 1].GetComponent<AI_Crane>();

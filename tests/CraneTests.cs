@@ -32,6 +32,14 @@ public class CraneGameTests
 		Assert.Contains(GUI.Drawn, e => e.text == "$99");
 		Host.RunFrames(200);
 		Assert.Contains(GUI.Drawn, e => e.text == "Final Score: 99");
+
+		// With two container templates, the spawns draw the last one too.
+		Transform box = (Transform)Object.Instantiate(game.ContainerTemplate[0], Vector3.zero, Quaternion.identity);
+		box.name = "Box";
+		game.ContainerTemplate = new[] { game.ContainerTemplate[0], box };
+		UnityEngine.Random.seed = 1;
+		for (int i = 0; i < 5; i++) game.CreateStraddle(1, game.TheCrane);
+		Assert.NotNull(GameObject.Find("Box(Clone)"));
 	}
 }
 
@@ -48,6 +56,12 @@ public class CraneByHandTests
 		Host.RunFrames(2);
 		CraneControl crane = (CraneControl)Object.FindObjectOfType(typeof(CraneControl));
 		Transform hook = crane.hook.transform;
+		// S at rest: the cart stays at its start, the cart clip at time 0.
+		Program.Step("key=S");
+		Host.RunFrames(10);
+		Assert.Equal(26, crane.wholeCart.localPosition.x, 3);
+		Assert.Equal(0, crane.anim["cartMovement"].time, 3);
+		Program.Step("keyup=S");
 		foreach (string key in new[] { "W", "Keypad6", "V", "D" }) Program.Step("key=" + key);
 		Host.RunFrames(100);
 		Assert.Equal(26 - 99 * 0.05f, crane.wholeCart.localPosition.x, 3);
