@@ -135,6 +135,11 @@ public class AIRoadTruck : MonoBehaviour
 		{
 			route = TruckNetwork.FindPath(TrackPoint.position, ExitPoint);
 			int n =0;
+			if(route == null)
+			{
+				print ("Error Null Route");
+				yield break;
+			}
 			foreach( Vector3 p in route)
 			{
 				n++;
@@ -173,6 +178,12 @@ public class AIRoadTruck : MonoBehaviour
 		if(TruckNetwork != null)
 		{
 			route = TruckNetwork.FindPath(this.transform.position, Destination);
+			if(route == null)
+			{
+				print ("Error Null Route");
+				CurTask = TaskStatus.NoTask;
+				yield break;
+			}
 			print ("Found Route, length: "+route.length);
 			// Counting starts at 1 and increments after each point, so the last point gets isEnd
 			// true.

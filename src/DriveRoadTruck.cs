@@ -119,9 +119,9 @@ public class DriveRoadTruck : MonoBehaviour {
 		float err = 0;
 		//PID
 		float p,i,d;
-		// Speed is the unsigned velocity magnitude, so reversing at 3 m/s toward a target of 0
-		// gives an error of -3, the same as driving forward.
-		err = tvel - rigidbody.velocity.magnitude;
+		// Speed is the signed forward velocity, so reversing at 3 m/s toward a target of 0 gives
+		// an error of +3, while driving forward at 3 m/s gives -3.
+		err = tvel - transform.InverseTransformDirection(rigidbody.velocity).z;
 		// The integral persists across calls and is never reset in this class, so a long run of
 		// error keeps pushing the output toward the ±25 clamp.
 		s_velIntegral += err * Time.fixedDeltaTime;
@@ -152,8 +152,8 @@ public class DriveRoadTruck : MonoBehaviour {
         
         bool isReverse=false;
         Vector3 carDirection = transform.InverseTransformDirection (rigidbody.velocity);
-		// The dead band of ±0.1 skips setting torque. The colliders keep their last motorTorque,
-		// so a wheel released from gas may still be driven.
+		// Within the dead band of ±0.1 the wheels get no torque, so a wheel released from gas is
+		// not driven.
 		if (controls.gas>0.1 || controls.gas<-0.1) { 
 	        // apply torque to wheels
             // IMPORTANT: a positive torque makes wheels roll backwards
@@ -162,6 +162,10 @@ public class DriveRoadTruck : MonoBehaviour {
 	        colliders.frontRightColl.motorTorque =controls.gas/3.5f;
 	        colliders.frontLeftColl.motorTorque= controls.gas/3.5f;
         } else {
+	        colliders.rearRightColl.motorTorque=0;
+	        colliders.rearLeftColl.motorTorque=0;
+	        colliders.frontRightColl.motorTorque=0;
+	        colliders.frontLeftColl.motorTorque=0;
        		//fix a physics bug that sometimes makes the vehicle roll very slowly when stopped
         	if (rigidbody.velocity.magnitude < 0.05) {
         		rigidbody.velocity= new Vector3 (0, 0, 0);

@@ -222,8 +222,8 @@ public class GenContainersForYard : MonoBehaviour
 					// Random.value * 5 truncates to 0..4; values 1..4 choose prefabs 1..4, and 0
 					// falls through to prefab 5.
 					num6 = checked((int)(UnityEngine.Random.value * 5f));
-					// Live containers fill slots in walk order until countLive is reached;
-					// countDead is not used inside the loop.
+					// Live containers fill slots in walk order until countLive is reached; the
+					// next countDead slots get dead containers under deadGo.
 					if (num < countLive)
 					{
 						if (num6 == 1)
@@ -262,6 +262,14 @@ public class GenContainersForYard : MonoBehaviour
 								}
 							}
 						}
+						num = checked(num + 1);
+					}
+					else if (num < checked(countLive + countDead))
+					{
+						// The same prefab choice as above: 1..4 take prefabs 1..4, 0 (and 5) prefab 5.
+						Transform[] array = new Transform[] { contPreFab5, contPreFab1, contPreFab2, contPreFab3, contPreFab4 };
+						object obj6 = UnityEngine.Object.Instantiate(array[num6 % 5], vector, quaternion);
+						RuntimeServices.SetProperty(obj6, "parent", deadGo.transform);
 						num = checked(num + 1);
 					}
 				}

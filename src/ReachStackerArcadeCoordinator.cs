@@ -128,6 +128,12 @@ using UnityScript.Lang;
 				if (TargetContainer == null)
 				{
 					PickContainer();
+					// With no container left to pick, this pass is skipped and the next one tries again.
+					if (TargetContainer == null)
+					{
+						yield return null;
+						continue;
+					}
 				}
 				// A parent on the target is taken as the container being held by the stacker.
 				if (!pickedUp && TargetContainer.transform.parent != null)
@@ -159,17 +165,21 @@ using UnityScript.Lang;
 
 		/// <summary>
 		/// Keeps sampling row 10, tier 7, length 1 at a random slot 4 to 9 until a downward ray
-		/// from 30 units above lands higher than 33; loops forever if no slot qualifies.
+		/// from 30 units above lands higher than 33; leaves no target once every slot 4 to 9 has
+		/// been sampled and none qualifies.
 		/// </summary>
 		public virtual void PickContainer()
 		{
 			TargetContainer = null;
 			int slot = 0;
+			int tried = 0;
 			Vector3 position = Vector3.zero;
-			while (TargetContainer == null)
+			// tried holds a bit for each slot sampled; 1008 has the bits of slots 4 to 9.
+			while (TargetContainer == null && tried != 1008)
 			{
 				// Integer Random.Range excludes the upper bound, so slot is 4 to 9.
 				slot = (int)Mathf.Floor((float)UnityEngine.Random.Range(4, 10));
+				tried |= 1 << slot;
 				position = (Vector3)UnityScript.Lang.UnityRuntimeServices.Invoke(GetComponent("Globals"), "CalcContainerPosition", new object[]
 				{
 					10,
@@ -394,7 +404,7 @@ using UnityScript.Lang;
 					}
 					if (y > Screen.height)
 					{
-						y = Screen.height;
+						y = Screen.height - 32;
 					}
 					if (x < 0)
 					{

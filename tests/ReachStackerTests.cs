@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -83,6 +84,9 @@ public class ReachStackerGameTests
 		Assert.NotSame(target, game.TargetContainer);
 		Assert.Contains(GUI.Drawn, e => e.text == "$" + game.Score);
 		Assert.Contains(GUI.Drawn, e => e.text == "MinimapMarker");
+		game.reachCamera.transform.position = game.TargetContainer.transform.position + new Vector3(-10, 20, 0);
+		Host.RunFrames(1);
+		Assert.Contains(GUI.Drawn, e => e.text == "Arrow" && e.rect.y + 32 <= Screen.height);
 
 		game.ReachStacker.transform.position = new Vector3(470, 32, 420);
 		Host.RunFrames(2);
@@ -90,6 +94,18 @@ public class ReachStackerGameTests
 		game.ReachStacker.transform.position = new Vector3(470, 32, 450);
 		Host.RunFrames(2);
 		Assert.Contains(GUI.Drawn, e => e.text == "Final Score: " + game.Score);
+	}
+
+	[Fact]
+	public async Task WithRowTenEmptiedNoTargetIsPickedAndTheGameRunsOn()
+	{
+		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
+		for (int r = 4; r < 10; r++) for (int l = 1; l <= 3; l++) Object.Destroy(GameObject.Find("Block10Row" + r + "Level" + l));
+		Task frames = Task.Run(() => Host.RunFrames(3));
+		await Task.WhenAny(frames, Task.Delay(10000));
+		Assert.True(frames.IsCompletedSuccessfully);
+		Assert.Null(game.TargetContainer);
+		Assert.Contains(GUI.Drawn, e => e.text == "$0");
 	}
 }
 
@@ -142,7 +158,7 @@ public class ReachStackerDrivingTests
 public class RoadTruckTests
 {
 	[Fact]
-	public void ReverseToggleReversesAHandDrivenTruck()
+	public void ReverseToggleReversesAHandDrivenTruckAndReleasedGasDrivesNoWheel()
 	{
 		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
 		DriveRoadTruck truck = game.myRoadTruck.GetComponent<DriveRoadTruck>();
@@ -153,6 +169,26 @@ public class RoadTruckTests
 		Assert.Equal(-1, truck.controls.direction);
 		Assert.Equal(-30, truck.controls.gas);
 		Assert.Equal(-30, truck.colliders.rearLeftColl.motorTorque);
+		Input.SetAxis("Gas", 1);
+		Host.RunFrames(2);
+		Assert.Equal(0, truck.colliders.rearLeftColl.motorTorque);
+	}
+
+	[Fact]
+	public void WithoutARouteTheExitLegAndANetworkMoveEnd()
+	{
+		ReachStackerArcadeCoordinator game = ReachStackerScene.Play();
+		AIRoadTruck truck = game.myRoadTruck.GetComponent<AIRoadTruck>();
+		Host.RunFrames(250);
+		truck.transform.position = new Vector3(425, 32, 380);
+		Host.RunFrames(2);
+		ReachStackerScene.DriveRoute(truck.transform);
+		truck.OkToGo = true;
+		GameObject.Find("TruckNetwork").GetComponent<NetworkScript>().Nodes = null;
+		Host.RunFrames(160);
+		Assert.Equal("MoveToExit", truck.GetComponent<GlobalInterface>().ObjectText);
+		truck.StartCoroutine(truck.NetworkMove(truck.ExitPoint));
+		Assert.Equal(TaskStatus.NoTask, truck.CurTask);
 	}
 
 	[Fact]

@@ -21,4 +21,17 @@ public class YardGenTests
 		Assert.Equal(expected, made);
 		Assert.NotNull(yard.deadGo.GetComponent("CombineChildren"));
 	}
+
+	[Fact]
+	public void DeadCountsTakeTheSlotsAfterTheLiveOnesUnderDeadGo()
+	{
+		Scenes.Load("crane");
+		GenContainersForYard yard = (GenContainersForYard)Object.FindObjectOfType(typeof(GenContainersForYard));
+		yard.numContainers = new int[] { 2 };
+		yard.contPreFab1 = yard.contPreFab2 = yard.contPreFab3 = yard.contPreFab4 = yard.contPreFab5 = yard.liveContPreFab1;
+		Host.RunFrames(1);
+		List<Vector3> made = new List<Vector3>();
+		foreach (Transform container in yard.deadGo.transform) made.Add(container.position);
+		Assert.Equal(new List<Vector3> { yard.CalcContainerPosition(1, 2, 1, 1), yard.CalcContainerPosition(1, 2, 2, 1) }, made);
+	}
 }
