@@ -527,9 +527,10 @@ public class ShipAutoDrive : MonoBehaviour {
 
 			
 		
-		// Forces are applied in Update, so their effect per second depends on the frame rate.
-		ship.rigidbody.AddRelativeForce(0, 0, (float)control.thrust);
-		ship.rigidbody.AddRelativeTorque(0, (float)control.steer, 0);
+		// Forces are applied in Update, scaled by the frame's share of a physics step, so their
+		// effect per second does not depend on the frame rate.
+		ship.rigidbody.AddRelativeForce(0, 0, (float)control.thrust * Time.deltaTime / Time.fixedDeltaTime);
+		ship.rigidbody.AddRelativeTorque(0, (float)control.steer * Time.deltaTime / Time.fixedDeltaTime, 0);
 	}
 	
 	
@@ -602,7 +603,7 @@ public class ShipAutoDrive : MonoBehaviour {
 			"buttons on the upper left corner to control your viewpoint.\n\n" + 
 			"Once you select the 'Origin', hold down the Shift button while moving the mouse to change the viewport.";
 			
-			GUI.BeginGroup(new Rect (Screen.width / 2 - 250, Screen.height / 2 - 200, 500, 300));
+			GUI.BeginGroup(new Rect (1024 / 2 - 250, 768 / 2 - 200, 500, 300));
 			GUI.skin = theSkin;
 			GUI.Label(new Rect(5, 5, 440, 190), nText1);
 			

@@ -107,8 +107,8 @@ public class TugboatBehavior : MonoBehaviour {
         currDistToTarget = dirToTarget.magnitude;
 
 		// Within 25 units, steer along the path segment rather than at the point itself, so the
-		// heading settles before arrival.
-		if (currDistToTarget <= 25) {
+		// heading settles before arrival; a single point has no segment and is aimed at directly.
+		if (currDistToTarget <= 25 && ((dynamic)moveInfo).traj.length > 1) {
 			if (((dynamic)moveInfo).nextPtIdx == ((dynamic)moveInfo).traj.length - 1)
 			{
 				// On the last point there is no next point, so the incoming segment gives the
@@ -366,9 +366,10 @@ public class TugboatBehavior : MonoBehaviour {
 		if (rigidbody.isKinematic != kinematic)
 		{
 			// Control values are applied as forces every frame, including those left over from the
-			// Idle branch, which sets them to zero.
-			me.rigidbody.AddRelativeForce(0, 0, (float) control.thrust);
-			me.rigidbody.AddRelativeTorque(0, (float) control.steer, 0);
+			// Idle branch, which sets them to zero; each is scaled by the frame's share of a physics
+			// step, so the effect per second does not depend on the frame rate.
+			me.rigidbody.AddRelativeForce(0, 0, (float) control.thrust * Time.deltaTime / Time.fixedDeltaTime);
+			me.rigidbody.AddRelativeTorque(0, (float) control.steer * Time.deltaTime / Time.fixedDeltaTime, 0);
 		}
 	}
 	

@@ -618,9 +618,9 @@ public class SimInit: MonoBehaviour {
 			a = (Transform)Instantiate(straddleTemplate, new Vector3(veh.initPos.x,veh.initPos.y,veh.initPos.z),myQuaternion);
 			globCamControlGO.GetComponent<GlobalCameraControl>().Drivables[driveNum] = a;
 			// Straddles alternate between the first two cranes by index: even ones go to
-			// Drivables[0] as CraneA, odd ones to Drivables[1] as CraneB. This depends on at least
-			// two cranes being placed before this loop.
-			if ( i%2 == 0) {
+			// Drivables[0] as CraneA, odd ones to Drivables[1] as CraneB. With only one crane
+			// placed before this loop, every straddle goes to it.
+			if ( i%2 == 0 || cranes.length < 2) {
 					a.GetComponent<StraddleAI>().myCrane = "CraneA";
 					a.GetComponent<StraddleAI>().theCrane = globCamControlGO.GetComponent<GlobalCameraControl>().Drivables[0];
 			} else {

@@ -122,6 +122,17 @@ public class ShipBerthingTests
 		ShipScene.Run(1);
 		Assert.Equal(-13 * 10 * (10 / 15.0), ship.control.steer, 1);
 	}
+
+	[Fact]
+	public void StartPanelIsCentredOnALargerScreen()
+	{
+		Scenes.Load("ship");
+		Screen.width = 2048;
+		Screen.height = 1536;
+		Host.RunFrames(1);
+		// Laid out for 1024x768, which the GUI matrix stretches to the screen.
+		Assert.Contains(GUI.Drawn, e => e.kind == "BeginGroup" && e.rect == new Rect(262, 184, 500, 300));
+	}
 }
 
 /// <summary>Job 15: TugboatBehavior's commands: MoveTo, the ship's sides, StayFixedRel and the rope.</summary>
@@ -187,6 +198,18 @@ public class TugboatTests
 		tug.moveInfo.nextPtIdx = 0;
 		ShipScene.Run(2);
 		Assert.Equal(15.5 * 90 + 0.45 * 90 * 0.04, tug.control.steer, 1);
+	}
+
+	[Fact]
+	public void MoveToASinglePointEndsThere()
+	{
+		ShipScene.Begin();
+		TugboatBehavior tug = ShipScene.Tug(2);
+		tug.cmdState = TugCommand.MoveTo;
+		tug.moveInfo.traj.Push(tug.transform.position + new Vector3(10, 0, 0));
+		tug.moveInfo.nextPtIdx = 0;
+		ShipScene.Run(1);
+		Assert.Equal(TugCommand.Idle, tug.cmdState);
 	}
 }
 
