@@ -55,8 +55,8 @@ public class CustomSplineController : MonoBehaviour
 
 	public void Begin ()
 	{
-		// The interpolator exists only while sampling and is destroyed once the forty positions
-		// are stored.
+		// The interpolator and the node clones exist only while sampling and are destroyed at the
+		// end, also when no waypoint was added.
 		mSplineInterp = gameObject.AddComponent (typeof(SplineInterpolator)) as SplineInterpolator;
 
 		mTransforms = GetTransforms ();
@@ -72,10 +72,12 @@ public class CustomSplineController : MonoBehaviour
 			for (int f = 1; f <= 40; f++) {
 				float t = f * Duration / 40;
 				InterpWayPoints [f - 1] = mSplineInterp.GetHermiteAtTime (t);
-				numinterppoints = f - 1;
+				numinterppoints = f;
 			}
-			DestroyImmediate (mSplineInterp);
 		}
+		DestroyImmediate (mSplineInterp);
+		foreach (Transform node in mTransforms)
+			Destroy (node.gameObject);
 	}
 
 	public Array GetWPList (Array Route, int numPoints)
@@ -94,8 +96,8 @@ public class CustomSplineController : MonoBehaviour
 				float t = f * Duration / numPoints;
 				list.Add (mSplineInterp.GetHermiteAtTime (t));
 			}
-			DestroyImmediate (mSplineInterp);
 		}
+		DestroyImmediate (mSplineInterp);
 		return list;
 	}
 

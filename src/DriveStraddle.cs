@@ -183,10 +183,12 @@ public class DriveStraddle : MonoBehaviour
 		}
 		colliders.left1Coll.brakeTorque = controls.brake;
 		colliders.right1Coll.brakeTorque = controls.brake;
-		// When gas lies within ±0.1, motor torque is not rewritten, so the last torque stays on
-		// the colliders. Below 0.05 speed the body is frozen so that it does not creep.
+		// When gas lies within ±0.1, motor torque is cut so that the vehicle coasts. Below 0.05
+		// speed the body is frozen so that it does not creep.
 		if((controls.gas > 0.1f || controls.gas < -0.1f) == false)
 		{
+			colliders.left1Coll.motorTorque = 0;
+			colliders.right1Coll.motorTorque = 0;
 			if(((Component)this).rigidbody.velocity.magnitude < 0.05f) {
 				((Component)this).rigidbody.velocity = new Vector3(0f,0f,0f);
 				((Component)this).rigidbody.angularVelocity = new Vector3(0f,0f,0f);
@@ -295,9 +297,9 @@ public class DriveStraddle : MonoBehaviour
 		print ("Picked up" + CarriedContainer.GetInstanceID());
 		Boo.Lang.Runtime.RuntimeServices.SetProperty(CarriedContainer.GetComponent(typeof(Rigidbody)), "isKinematic", true);
 
-		// The offset positions the container below the frame at the clamp height before it is
-		// parented.
-		CarriedContainer.transform.position = Implement.TransformPoint(Implement.localPosition + new Vector3(.1f,-5.1f,-.3f));
+		// The offset positions the container 2.5 below the frame, at the clamp height, before it
+		// is parented.
+		CarriedContainer.transform.position = Implement.TransformPoint(new Vector3(.1f,-2.5f,-.3f));
 
 
 		CarriedContainer.transform.parent = Implement.gameObject.transform;

@@ -182,7 +182,7 @@ public class StraddleAI : MonoBehaviour {
 		Vector3		tmp2;
 		
 		tmp1 = transform.position;
-		tmp2 = myTarget.Container.position;
+		tmp2 = TargetContainer.position;
 		tmp1.y = 0;
 		tmp2.y = 0;
 					
@@ -191,7 +191,7 @@ public class StraddleAI : MonoBehaviour {
 		if(dist > 0.2F) {
 			// The target point is offset 5 on x from the container. The stop test, however,
 			// compares the vehicle's own origin to the container with a 0.2 tolerance.
-			MoveToPointDirect(myTarget.Container.position + new Vector3(5.0f,0,0), true);
+			MoveToPointDirect(TargetContainer.position + new Vector3(5.0f,0,0), true);
 		} else {
 			return(true);
 		}
@@ -954,12 +954,12 @@ public class StraddleAI : MonoBehaviour {
 		// this was the hack I used to find the appropriate number of waypoints
 		
 		int				i;
-		// Samples 40 spline points into WayPoints, which holds 50, and leaves NumWaypoints at 39.
-		// The caller then appends the alignment point at index 39, making the count 40. Sampling
+		// Samples 40 spline points into WayPoints, which holds 50, and leaves NumWaypoints at 40.
+		// The caller then appends the alignment point at index 40, making the count 41. Sampling
 		// more than 49 points would overflow the array once that append runs.
 		for (i = 0; i < 40; i++) {
 			WayPoints[i] = (Vector3) GetComponent<CustomSplineController>().GetWaypoint(i);
-			NumWaypoints = i;
+			NumWaypoints = i + 1;
 		}
 	}
 	

@@ -44,6 +44,14 @@ public class PathFindingTests
 		Assert.Equal(12, spline.length);
 		Assert.Equal(d.transform.position, (Vector3)spline[11]);
 		Assert.True(d.GetComponent<NetworkNodeScript>().isExit);
+
+		// Begin's forty samples along the spline of its waypoints end on the last one.
+		CustomSplineController controller = network.GetComponent<CustomSplineController>();
+		controller.transformtemplate = new GameObject("SplinePoint").transform;
+		controller.AddPoint(a.transform.position);
+		controller.AddPoint(d.transform.position);
+		controller.Begin();
+		Assert.Equal(d.transform.position, controller.GetWaypoint(39));
 	}
 
 	[Fact]

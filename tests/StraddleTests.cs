@@ -143,7 +143,9 @@ public class StraddleTests
 			int height = ((ContBlock)g.g_Cont[ai.block - 1]).rows[ai.row - 1].cols[3];
 			Transform target = ai.myTarget.Container;
 			Near(g.CalcContainerPosition(ai.block, ai.row, 4, height), target.position);
-			Assert.Equal(40, ai.NumWaypoints);
+			// Forty spline samples, the last on the stack (the alignment point appended after them).
+			Assert.Equal(41, ai.NumWaypoints);
+			Near(new Vector3(target.position.x, 32, target.position.z), ai.WayPoints[39]);
 			Assert.Equal(StraddleOpStates.PickUpContainer, ai.OpState);
 
 			// Lowered until all four clamps hold it, lifted, out of the row to the lane.
@@ -255,6 +257,7 @@ public class StraddleTests
 		Assert.Equal(0, drive.controls.gas);
 		Host.RunFrames(1);
 		Assert.True(drive.colliders.left1Coll.brakeTorque > 0);
+		Assert.Equal(0, drive.colliders.left1Coll.motorTorque);
 		Host.RunFrames(1);
 		Assert.Equal(0, drive.colliders.left1Coll.brakeTorque);
 
