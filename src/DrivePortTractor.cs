@@ -73,6 +73,9 @@ public class DrivePortTractor : MonoBehaviour
     private int targIdx;
     private object cube;
     private int gasdirection;
+    private bool reverseReleased;
+    private bool brakeReleased;
+    private bool cameraReleased;
 
     public DrivePortTractor()
     {
@@ -136,7 +139,8 @@ public class DrivePortTractor : MonoBehaviour
     }
 
     /// <summary>
-    /// PID on speed. Speed is unsigned, and the integral and previous error persist between calls.
+    /// PID on speed. Speed is unsigned, and the integral (held within ±25) and previous error persist
+    /// between calls.
     /// With target 5, speed 3 and a 0.02 step, the first call gives 14 + 0.04 + 200, which clamps
     /// to 25.
     /// </summary>
@@ -149,7 +153,7 @@ public class DrivePortTractor : MonoBehaviour
         float result = 0;
         float derr = 0;
         verr = (tvel - rigidbody.velocity.magnitude);
-        s_velIntegral += verr*Time.fixedDeltaTime;
+        s_velIntegral = Mathf.Clamp(s_velIntegral + verr*Time.fixedDeltaTime, 25f*-1, 25f);
         derr = (verr - s_velPrevError)/Time.fixedDeltaTime;
         result = kp*verr + ki*s_velIntegral + kd*derr;
         s_velPrevError = verr;
@@ -176,7 +180,7 @@ public class DrivePortTractor : MonoBehaviour
             controls.steer = Input.GetAxis("Steer")*22.5f;
             // Truncation to int leaves a dead zone for axis values below about 0.084.
             controls.hitchRot = (int) (12*Input.GetAxis("Vertical"));
-            if (Input.GetButtonUp("ReverseToggle"))
+            if (reverseReleased)
                 controls.direction = controls.direction*-1;
         }
         hitchangle = 2.5f;
@@ -210,9 +214,9 @@ public class DrivePortTractor : MonoBehaviour
             if (controls.brake > 30)
                 controls.brake = 30;
         }
-        if (Input.GetButtonUp("Brake"))
+        if (brakeReleased)
             controls.brake = 0;
-        if (Input.GetButtonUp("Fire3"))
+        if (cameraReleased)
         {
             // The branches are exact inverses (±7 y, ∓23 z, ∓15 pitch). mainCamFar must match
             // where the camera really is, and Start sets it to false.
@@ -269,6 +273,7 @@ public class DrivePortTractor : MonoBehaviour
         wheels.frontLeftWheel_steer.localEulerAngles = localEulerAngles4;
         wheels.rearRightWheel.transform.Rotate(rev*colliders.rearRightColl.rpm, 0, 0);
         wheels.rearLeftWheel.transform.Rotate(rev*colliders.rearLeftColl.rpm, 0, 0);
+        reverseReleased = brakeReleased = cameraReleased = false;
     }
 
     public void Update()
@@ -276,6 +281,11 @@ public class DrivePortTractor : MonoBehaviour
         // FixedUpdate uses whichever isControlled value the last Update read.
         isCameraActive = RuntimeServices.UnboxBoolean(RuntimeServices.GetProperty(GetComponent(typeof(GlobalInterface)), "isCameraActive"));
         isControlled = RuntimeServices.UnboxBoolean(RuntimeServices.GetProperty(GetComponent(typeof(GlobalInterface)), "isControlled"));
+        // A release lasts one frame, which may hold no physics step or several: it is kept for the
+        // next step, which uses it once.
+        reverseReleased = isControlled && (reverseReleased || Input.GetButtonUp("ReverseToggle"));
+        brakeReleased = isControlled && (brakeReleased || Input.GetButtonUp("Brake"));
+        cameraReleased = isControlled && (cameraReleased || Input.GetButtonUp("Fire3"));
         ManageCameras();
     }
 

@@ -128,9 +128,9 @@ public class DriveVehicle : MonoBehaviour {
 		float p,i,d;
 		// Error uses unsigned speed, so direction of travel is not distinguished.
 		err = tvel - rigidbody.velocity.magnitude;
-		// The integral accumulates for the life of the component with no reset, which can wind up
-		// against the ±25 output clamp.
-		s_velIntegral += err * Time.fixedDeltaTime;
+		// The integral accumulates for the life of the component, held within the ±25 output clamp so
+		// that it cannot wind up against it.
+		s_velIntegral = Mathf.Clamp(s_velIntegral + err * Time.fixedDeltaTime, -25.0f, 25.0f);
 		// The first call differentiates from a previous error of 0, giving a spike of err /
 		// fixedDeltaTime.
 		d = (err - s_velPrevError) / Time.fixedDeltaTime;

@@ -91,9 +91,8 @@ public class GridScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each later neighbour is compared with the current node, not with the best so far, so the
-	/// right neighbour beats the left, which beats down, which beats up, whenever it is closer than
-	/// cgp.
+	/// Each neighbour is compared with the best so far, starting from the current node, so the
+	/// closest one wins; a tie keeps the earlier of up, down, left, right.
 	/// </summary>
 	public virtual int findclosestadjacent(int cgp, Vector3 tl)
 	{
@@ -112,7 +111,7 @@ public class GridScript : MonoBehaviour
 		if (checked(cgp + 4) < 16)
 		{
 			Transform[] array3 = gridpoints;
-			float magnitude2 = (array3[RuntimeServices.NormalizeArrayIndex(array3, cgp)].position - tl).magnitude;
+			float magnitude2 = (array3[RuntimeServices.NormalizeArrayIndex(array3, result)].position - tl).magnitude;
 			Transform[] array4 = gridpoints;
 			if (magnitude2 > (array4[RuntimeServices.NormalizeArrayIndex(array4, checked(cgp + 4))].position - tl).magnitude)
 			{
@@ -123,7 +122,7 @@ public class GridScript : MonoBehaviour
 		if (checked(cgp - 1) >= 0 && cgp != 0 && cgp != 4 && cgp != 8 && cgp != 12)
 		{
 			Transform[] array5 = gridpoints;
-			float magnitude3 = (array5[RuntimeServices.NormalizeArrayIndex(array5, cgp)].position - tl).magnitude;
+			float magnitude3 = (array5[RuntimeServices.NormalizeArrayIndex(array5, result)].position - tl).magnitude;
 			Transform[] array6 = gridpoints;
 			if (magnitude3 > (array6[RuntimeServices.NormalizeArrayIndex(array6, checked(cgp - 1))].position - tl).magnitude)
 			{
@@ -134,7 +133,7 @@ public class GridScript : MonoBehaviour
 		if (checked(cgp + 1) < 16 && cgp != 3 && cgp != 7 && cgp != 11 && cgp != 15)
 		{
 			Transform[] array7 = gridpoints;
-			float magnitude4 = (array7[RuntimeServices.NormalizeArrayIndex(array7, cgp)].position - tl).magnitude;
+			float magnitude4 = (array7[RuntimeServices.NormalizeArrayIndex(array7, result)].position - tl).magnitude;
 			Transform[] array8 = gridpoints;
 			if (magnitude4 > (array8[RuntimeServices.NormalizeArrayIndex(array8, checked(cgp + 1))].position - tl).magnitude)
 			{

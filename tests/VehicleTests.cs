@@ -48,6 +48,8 @@ public class VehicleTests
 		Assert.Equal(-18f, tractor.colliders.rearLeftColl.motorTorque);
 		Assert.Equal(359.74f, tractor.HitchRotation.localEulerAngles.x, 2);
 		Assert.Equal(new Vector3(0, 11, -33), tractor.Cam_Main.transform.localPosition);
+		// A release is taken by the next physics step, and the panel shows the step before it.
+		Host.RunFrames(1);
 		// The panel shows the driven tractor's values, not the other tractor's or the AI chassis' (each publishes them only while driven).
 		Assert.Equal("- 18.00", After("Throttle: "));
 		Assert.Equal(" 11.25", After("Steer: "));
@@ -55,6 +57,34 @@ public class VehicleTests
 		Program.Step("button=Brake");
 		Host.RunFrames(2);
 		Assert.Equal(" 0.40", After("Brake: "));
+	}
+
+	[Fact]
+	public void TractorTakesEachReleaseOnceInFramesWithTwoPhysicsStepsOrNone()
+	{
+		Port();
+		DrivePortTractor tractor = GameObject.Find("PortTractor(Clone)").GetComponent<DrivePortTractor>();
+		Program.Step("click=Play");
+		Input.SetAxis("Gas", -1);
+		Host.RunFrames(2);
+		Program.Step("pick=PortTractor(Clone)");
+		Host.RunFrames(1);
+		Program.Step("click=Drive Me!");
+		Host.RunFrames(2);
+		// Twice the game speed: two physics steps a frame.
+		Time.timeScale = 2;
+		Program.Step("button=ReverseToggle");
+		Program.Step("button=Fire3");
+		Program.Step("button=Brake");
+		Host.RunFrames(1);
+		// Paused for the frame in which the buttons are released: no physics step.
+		Time.timeScale = 0;
+		Host.RunFrames(1);
+		Time.timeScale = 2;
+		Host.RunFrames(2);
+		Assert.Equal(-18f, tractor.colliders.rearLeftColl.motorTorque);
+		Assert.Equal(new Vector3(0, 11, -33), tractor.Cam_Main.transform.localPosition);
+		Assert.Equal(0f, tractor.controls.brake);
 	}
 
 	[Fact]
